@@ -1,0 +1,101 @@
+using EscapeSystem.TextDataAsset;
+using System;
+using System.Collections;
+using UI;
+using UnityEngine;
+
+public class Result : MonoBehaviour
+{
+  [SerializeField]
+  private UIToolBar toolbar;
+  [SerializeField]
+  private UITextWindow textwindow;
+  [SerializeField]
+  private TweenAlpha clearlogo;
+  [SerializeField]
+  private TweenAlpha fairy;
+  [SerializeField]
+  private GameObject cleargui;
+  private bool istap;
+
+  /// <summary>
+  /// Waits for the fade-in, plays the "エンディング" text with a 1-second pause on each side, then runs a
+  /// transition before showing the clear logo.
+  /// </summary>
+  private IEnumerator Start()
+  {
+    this.toolbar.Init();
+    this.textwindow.Init((System.Action) null);
+    CameraFade.IsFadeLock = false;
+    while (CameraFade.IsActive)
+      yield return (object) null;
+    yield return (object) CoroutineCommon.Wait(1f);
+    yield return (object) this.textwindow.OnEventShow("ed", "エンディング");
+    yield return (object) CoroutineCommon.Wait(1f);
+    yield return (object) CameraFade.Trans(2f, 0.5f);
+    this.clearlogo.PlayForward();
+  }
+
+  public void OnClearGUI()
+  {
+    this.cleargui.SetActive(false);
+    this.fairy.PlayForward();
+  }
+
+  /// <summary>
+  /// Sets the "レビュー" flag and excludes interstitial ads before opening the store page, so no ad is
+  /// shown on return.
+  /// </summary>
+  public void OnReview()
+  {
+    this.OnClearGUI();
+    if ((UnityEngine.Object) SingletonMonoBehaviour<AudioController>.Instance != (UnityEngine.Object) null)
+      AudioController.Play("item_up");
+    PlayerPrefs.SetInt("レビュー", 1);
+    AdInterstitial.IsExclusion = true;
+    Application.OpenURL(PlayerPrefs.GetString("reviewurl"));
+  }
+
+  public void OnNotReview()
+  {
+    this.OnClearGUI();
+  }
+
+  public void OnHome()
+  {
+    // istap is never reset here; after the first Home or Select tap, both buttons stay ignored in
+    // this scene.
+    if (CameraFade.IsActive || this.istap)
+      return;
+    this.istap = true;
+    this.StartCoroutine(this.OnButton("Home", (IEnumerator) null));
+  }
+
+  public void OnSelect()
+  {
+    if (CameraFade.IsActive || this.istap)
+      return;
+    this.istap = true;
+    this.StartCoroutine(this.OnButton("Select", (IEnumerator) null));
+  }
+
+  public void OnMail()
+  {
+    this.OnClearGUI();
+    AudioController.Play("item_up");
+    string to = "support@mail.example";
+    string subject = PublicMethod.StringBuild(new object[6]{(object) "android", (object) " ", (object) "1.0.0", (object) " ", (object) "ひとよざくら", (object) "：不具合報告"});
+    string escaped = PublicMethod.StringBuild(new object[1]{(object) PublicMethod.MyEscapeURL(subject)});
+    string url = PublicMethod.StringBuild(new object[4]{(object) "mailto:", (object) to, (object) "?subject=", (object) escaped});
+    Application.OpenURL(url);
+  }
+
+  private IEnumerator OnButton(string scenename, IEnumerator ienumerator = null)
+  {
+    AudioObject audio = AudioController.Play("item_up");
+    // Unlike in Ending, a missing sound object means no wait at all.
+    yield return (object) new WaitForSeconds((UnityEngine.Object) audio != (UnityEngine.Object) null ? audio.clipLength : 0.0f);
+    CameraFade.IsFadeLock = true;
+    yield return (object) CameraFade.Trans(0.5f, scenename);
+  }
+}

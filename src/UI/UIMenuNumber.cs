@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace UI
+{
+    /// <summary>
+    /// Shows the two digits of the active scene ID with one sprite per digit.
+    /// </summary>
+    public class UIMenuNumber : MonoBehaviour, IUIObject
+	{
+		[SerializeField]
+		private List<UISprite> stageids;
+
+		public void Init(BaseGameManager _manager)
+		{
+			// Example: ID 7 becomes "07", so stageids[0] gets "menu_number_07" and stageids[1]
+			// gets "menu_number_00". IDs of 100 or more give three digits and only the first two
+			// are read.
+			var nowscenename = SceneMerge.GetActiveSceneID().ToString("d2");
+			var _0id = 0;
+			var _1id = 0;
+			int.TryParse(nowscenename[1].ToString(), out _0id);
+			int.TryParse(nowscenename[0].ToString(), out _1id);
+			stageids[0].spriteName = SpriteName(_0id.ToString("d2"));
+			stageids[1].spriteName = SpriteName(_1id.ToString("d2"));
+		}
+
+		private string SpriteName(string spritename)
+		{
+			return PublicMethod.StringBuild("menu_number_", spritename);
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace UI
+{
+	using UI.TextWindowExtention.Option;
+
+	/// <summary>
+	/// The speaker name above the window.
+	/// </summary>
+	public class UITextWindowNamePlate : UITextWindowOption
+	{
+		
+	}
+}
