@@ -1,4 +1,4 @@
-using EscapeSystem.TextDataAsset;
+using EscapeSystem;
 using GameExtention;
 using System;
 using System.Collections;
@@ -43,7 +43,7 @@ public class Ending : MonoBehaviour
     this.enquete.body.Init();
     this.enquete.CollActive(false);
     this.toolbar.Init();
-    this.textwindow.Init((System.Action) null);
+    this.textwindow.Init((BaseGameManager) null);
     // The setup and the start of playback read "EDタイプ" separately; the value has to stay unchanged
     // between them or the shown objects and the script will not match.
     if (PlayerPrefs.GetInt("EDタイプ") == 1)

@@ -1,4 +1,4 @@
-using EscapeSystem.TextDataAsset;
+using EscapeSystem;
 using UI;
 using UnityEngine;
 

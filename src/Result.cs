@@ -1,4 +1,4 @@
-using EscapeSystem.TextDataAsset;
+using EscapeSystem;
 using System;
 using System.Collections;
 using UI;
@@ -25,7 +25,7 @@ public class Result : MonoBehaviour
   private IEnumerator Start()
   {
     this.toolbar.Init();
-    this.textwindow.Init((System.Action) null);
+    this.textwindow.Init((BaseGameManager) null);
     CameraFade.IsFadeLock = false;
     while (CameraFade.IsActive)
       yield return (object) null;

@@ -547,7 +547,7 @@ public class Stage07 : BaseGameManager
 		yield return CoroutineCommon.Wait(0.5f);
 
 		//バナー広告非表示
-		if (Singleton<AdManager>.instance != null)
+		if (Singleton<AdManager>.Instance != null)
 		{
 			Singleton<AdManager>.Instance.BannerHide(string.Empty);
 		}

@@ -8,7 +8,7 @@ namespace EscapeSystem{
 	/// 背景に設置されるオブジェクトをグループ化するスクリプト。
 	/// </summary>
 	[AddComponentMenu("EscapeSystem/BgObj/BgObjGroup")]
-	public class BgObjGroup : MonoBehaviour {
+	public class BgObjGroup : StageBackground {
 
 		[SerializeField]
 		private string _location;

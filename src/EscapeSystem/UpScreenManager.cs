@@ -5,12 +5,9 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 
 
 using UI;
-using Sprite = UI.Sprite;
-using Texture = UI.Texture;
 
 namespace EscapeSystem {
 	/// <summary>
