@@ -17,6 +17,8 @@ namespace UnityEngine
 		public static bool Verbose = true;
 		public static Action<string, object> OnLog;
 		public static Action<string> OnSceneLoaded;
+		/// <summary>Called after each frame, for a host that watches what the game shows.</summary>
+		public static Action OnFrame;
 		internal static List<string> openedurls = new List<string>();
 		internal static List<Exception> errors = new List<Exception>();
 		public static IReadOnlyList<string> OpenedURLs { get { return openedurls; } }
@@ -70,6 +72,7 @@ namespace UnityEngine
 			Input.mouseprev = Input.mouse;
 			Input.touchlist = Input.touchlist.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
 				.Select(t => { t.phase = TouchPhase.Stationary; return t; }).ToArray();
+			if (OnFrame != null) OnFrame();
 		}
 		public static void Step(int frames) { for (int i = 0; i < frames; i++) Step(); }
 		public static void RunFor(float seconds)
