@@ -204,7 +204,7 @@ namespace UnityEngine
 		}
 		static bool Serialized(FieldInfo f)
 		{
-			if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized) return false;
+			if (f.IsStatic || f.IsInitOnly || f.GetCustomAttribute<NonSerializedAttribute>() != null) return false;
 			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
 			return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
 		}
@@ -239,7 +239,7 @@ namespace UnityEngine
 				for (int i = 0; i < arr.Length; i++) na.SetValue(CopyValue(arr.GetValue(i), map), i);
 				return na;
 			}
-			if (type.IsSerializable || type.GetCustomAttribute<SerializableAttribute>() != null)
+			if (type.GetCustomAttribute<SerializableAttribute>() != null)
 			{
 				var copy = Activator.CreateInstance(type, true);
 				for (var t = type; t != null && t != typeof(object); t = t.BaseType)
