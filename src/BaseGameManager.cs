@@ -124,6 +124,11 @@ public class BaseGameManager : Singleton<BaseGameManager>
       //アイテム検索
       GetItem = this.transform.GetComponentInChildren<ItemManager>(true);
       if (GetItem != null) GetItem.Init(Singleton<BaseGameManager>.Instance, ItemUpEvent);
+      //参照オブジェクト・脱出扉検索
+      GetObjReference = this.transform.GetComponentInChildren<ObjReferenceGroup>(true);
+      if (GetObjReference != null) GetObjReference.Init(Singleton<BaseGameManager>.Instance);
+      GetEscapeDoor = this.transform.GetComponentInChildren<EscapeDoor>(true);
+      if (GetEscapeDoor != null) GetEscapeDoor.Init(Singleton<BaseGameManager>.Instance);
       //セーブデータをUIやオブジェクトに設定
       SaveDataToObj[] saveobj = this.transform.GetComponentsInChildren<SaveDataToObj>(true);
       // Saved data is pushed into objects only after every manager is initialised, so DataSet can
@@ -289,8 +294,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
       // A subclass may set escapedoor_event; it fully runs before the door opens.
       if (escapedoor_event != null)
          yield return StartCoroutine(escapedoor_event);
-      // GetEscapeDoor has no setter call in this class, so it stays null unless assigned
-      // elsewhere.
+      // GetEscapeDoor is found and initialised in IInit.
       GetEscapeDoor.Open(isfirst);
    }
    //イベント時にイベントの進行を止めるメソッド

@@ -54,8 +54,8 @@ public class ClockHandRotation : MonoBehaviour {
 
         isrotation = true;
         int index = pushcounts[1] + addmin;
-        // The wrap begins at 59, so adding 1 to 58 gives -1 and not 59.
-        pushcounts[1] = (index >= 59) ? index - 60 : index;
+        // Minutes wrap at 60, so 59 + 1 gives 0.
+        pushcounts[1] = (index >= 60) ? index - 60 : index;
         mincount += addmin;
         if (AudioController.Instance != null)
             AudioController.Play("btn");
@@ -69,7 +69,7 @@ public class ClockHandRotation : MonoBehaviour {
 
         isrotation = true;
         int index = pushcounts[2] + addsecond;
-        pushcounts[2] = (index >= 59) ? index - 60 : index;
+        pushcounts[2] = (index >= 60) ? index - 60 : index;
         if (AudioController.Instance != null)
             AudioController.Play("btn");
 

@@ -49,10 +49,10 @@ public class CountLock : MonoBehaviour {
         if (AudioController.Instance != null)
             AudioController.Play("btn");
 
-        // The button index comes from the object name. A name that is not a number leaves index at
-        // 0 after TryParse, so the -1 check does not catch it.
+        // The button index comes from the object name; a name that is not a number gives -1 and
+        // is dropped.
         int index = -1;
-        int.TryParse(objname, out index);
+        if (!int.TryParse(objname, out index)) index = -1;
         if(index == -1)
         {
             return;

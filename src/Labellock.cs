@@ -50,8 +50,8 @@ public class Labellock : MonoBehaviour {
             AudioController.Play("btn");
 
         int index = -1;
-        // A name that is not a number gives 0 from TryParse, not -1.
-        int.TryParse(objname, out index);
+        // A name that is not a number gives -1 and is dropped.
+        if (!int.TryParse(objname, out index)) index = -1;
         if(index == -1)
         {
             return;

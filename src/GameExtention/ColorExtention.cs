@@ -86,11 +86,9 @@ namespace GameExtention
 		/// </summary>
 		/// <param name="self">sef</param>
 		/// <param name="hue">設定したい色相(Hue)</param>
-		public static void SetHue( this Color self , float hue){
+		public static void SetHue( this ref Color self , float hue){
 			HSV hsv = self.ToHSV ();
 			hsv.Hue = hue;
-			// Color is a struct passed by value, so this assignment changes only the local copy
-			// and the caller's colour stays the same.
 			self = hsv.ToColor;
 		}
 
@@ -99,7 +97,7 @@ namespace GameExtention
 		/// </summary>
 		/// <param name="self">self</param>
 		/// <param name="saturation">設定したい彩度</param>
-		public static void SetSaturation( this Color self , float saturation){
+		public static void SetSaturation( this ref Color self , float saturation){
 			HSV hsv = self.ToHSV ();
 			hsv.Saturation = saturation;
 			self = hsv.ToColor;
@@ -110,7 +108,7 @@ namespace GameExtention
 		/// </summary>
 		/// <param name="self">self</param>
 		/// <param name="value">明度</param>
-		public static void SetValue( this Color self , float value){
+		public static void SetValue( this ref Color self , float value){
 			HSV hsv = self.ToHSV ();
 			hsv.Value = value;
 			self = hsv.ToColor;

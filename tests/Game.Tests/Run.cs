@@ -12,10 +12,23 @@ namespace Game.Tests
 	{
 		public static List<string> Loads = new List<string>();
 
-		public static void Start(string scene)
+		/// <summary>The stage scenes tests build: the example's and those only tests need.</summary>
+		public static Dictionary<string, System.Action> Stages = new Dictionary<string, System.Action>
+		{
+			{ "Stage01", Stage01Scene.Build },
+		};
+
+		/// <summary>Starts a scene; extra adds to the scene what only that test needs.</summary>
+		public static void Start(string scene, System.Action extra = null)
 		{
 			Host.Verbose = false;
 			Program.RegisterScenes();
+			foreach (var stage in Stages) Host.RegisterScene(stage.Key, stage.Value);
+			if (extra != null)
+			{
+				var build = Stages[scene];
+				Host.RegisterScene(scene, () => { build(); extra(); });
+			}
 			Host.Reset();
 			Session.AllDelete();
 			CameraFade.IsFadeLock = false;
@@ -25,12 +38,31 @@ namespace Game.Tests
 			Host.Start(scene);
 		}
 
-		/// <summary>Starts a stage scene and plays its opening dialogue.</summary>
-		public static void Stage(string scene)
+		/// <summary>Starts a scene that only a test needs, built by the given builder.</summary>
+		public static void Scene(System.Action build)
 		{
-			Start(scene);
+			Host.RegisterScene("Test", build);
+			Start("Test");
+		}
+
+		/// <summary>An object in a close-up whose tap calls the target's method, as the scene wires it.</summary>
+		public static EscapeSystem.UpObjEvent UpEvent(Transform parent, string name, MonoBehaviour target = null, string method = null, params object[] args)
+		{
+			var go = Make.Obj(name, parent);
+			go.AddComponent<SpriteRenderer>();
+			Make.Box(go);
+			var evt = Make.Add<EscapeSystem.UpObjEvent>(go, "eventtag", name);
+			if (target != null) evt.downevent = Make.Call(target, method, args);
+			return evt;
+		}
+
+		/// <summary>Starts a stage scene and plays its opening dialogue.</summary>
+		public static void Stage(string scene, System.Action extra = null)
+		{
+			Start(scene, extra);
 			Assert.True(Host.RunUntil(() => StageScene.manager.IsInit));
 			Player.Dialogue();
+			Host.RunUntil(() => !StageScene.manager.GetBgObj.IsColl, 3f);
 		}
 	}
 }
