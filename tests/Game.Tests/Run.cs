@@ -39,10 +39,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>Starts a scene that only a test needs, built by the given builder.</summary>
-		public static void Scene(System.Action build)
+		public static void Scene(System.Action build, string name = "Test")
 		{
-			Host.RegisterScene("Test", build);
-			Start("Test");
+			Host.RegisterScene(name, build);
+			Start(name);
 		}
 
 		/// <summary>An object in a close-up whose tap calls the target's method, as the scene wires it.</summary>
