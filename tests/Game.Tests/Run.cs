@@ -16,6 +16,9 @@ namespace Game.Tests
 		public static Dictionary<string, System.Action> Stages = new Dictionary<string, System.Action>
 		{
 			{ "Stage01", Stage01Scene.Build },
+			{ "Stage02", Stages02to04.Stage02 },
+			{ "Stage03", Stages02to04.Stage03 },
+			{ "Stage04", Stages02to04.Stage04 },
 		};
 
 		/// <summary>Starts a scene; extra adds to the scene what only that test needs.</summary>
