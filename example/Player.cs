@@ -14,10 +14,11 @@ namespace Example
 			Host.Tap(camera.WorldToScreenPoint(obj.transform.position));
 		}
 
-		/// <summary>A tap on an object in a room, once the room takes taps (waiting a few seconds at most).</summary>
+		/// <summary>A tap on an object in a room, once the room and the object take taps (waiting a few seconds at most).</summary>
 		public static void TapBg(Component obj)
 		{
-			Host.RunUntil(() => !StageScene.manager.GetBgObj.IsColl, 5f);
+			var coll = obj.GetComponent<Collider2D>();
+			Host.RunUntil(() => !StageScene.manager.GetBgObj.IsColl && (coll == null || coll.enabled), 5f);
 			Tap(obj, StageScene.bgcamera.GetCamera);
 		}
 

@@ -109,9 +109,9 @@ namespace Example
 			for (int i = 0; i + 1 < events.Length; i += 2)
 			{
 				var evtag = (string)events[i];
-				var go = Make.Obj(evtag, body.transform, i * 0.8f - 1.6f, 0);
+				var go = Make.Obj(evtag, body.transform, i * 0.35f - 2.1f, 0);
 				go.AddComponent<SpriteRenderer>();
-				Make.Box(go, 0.7f, 0.7f);
+				Make.Box(go, 0.6f, 0.6f);
 				Make.Add<UpObjEvent>(go, "eventtag", evtag);
 				var objevent = new UpScreenManager.PrefabObj.ObjEvent { objeventtag = evtag };
 				if (events[i + 1] != null) objevent.downevent = (List<EventDelegate>)events[i + 1];

@@ -19,7 +19,14 @@ namespace Game.Tests
 			{ "Stage02", Stages02to04.Stage02 },
 			{ "Stage03", Stages02to04.Stage03 },
 			{ "Stage04", Stages02to04.Stage04 },
+			{ "Stage05", Stages05to07.Stage05 },
+			{ "Stage06", Stages05to07.Stage06 },
+			{ "Stage07", Stages05to07.Stage07 },
+			{ "Stage00", Stages05to07.Stage00 },
 		};
+
+		/// <summary>What a stage alone needs in the UI scene, added by its builder.</summary>
+		public static System.Action UIExtra;
 
 		/// <summary>Starts a scene; extra adds to the scene what only that test needs.</summary>
 		public static void Start(string scene, System.Action extra = null)
@@ -27,6 +34,8 @@ namespace Game.Tests
 			Host.Verbose = false;
 			Program.RegisterScenes();
 			foreach (var stage in Stages) Host.RegisterScene(stage.Key, stage.Value);
+			Host.RegisterScene("UI", () => { UIScene.Build(); if (UIExtra != null) UIExtra(); });
+			Host.RegisterScene("Result", () => new GameObject("Result"));
 			if (extra != null)
 			{
 				var build = Stages[scene];
@@ -34,6 +43,9 @@ namespace Game.Tests
 			}
 			Host.Reset();
 			Session.AllDelete();
+			UIExtra = null;
+			if (scene == "Stage05") UIExtra = Stages05to07.Tutorial;
+			if (scene == "Stage07") UIExtra = Stages05to07.SakuraInput;
 			CameraFade.IsFadeLock = false;
 			Loads.Clear();
 			Host.OnFrame = null;

@@ -85,7 +85,7 @@ namespace Game.Tests
 
 			StageScene.UpView("鍵");
 			var boxview = StageScene.UpView("箱", "蓋", Make.Call(stage, "OnCoverOpen"), "スコップ", Make.Call(stage, "OnGetSukoppu"));
-			boxview.transform.Find("スコップ").localPosition = new Vector3(-1.6f, 0, 0.1f);
+			boxview.transform.Find("スコップ").localPosition = new Vector3(-2.1f, 0, 0.1f);
 			var dialview = StageScene.UpView("箱の鍵");
 			var boxlock = dialview.gameObject.AddComponent<BoxLock>();
 			var panels = new List<UpObjEvent>();
