@@ -96,6 +96,8 @@ namespace UnityEngine
 		{
 			Input.touchlist = new[] { new Touch { fingerId = 0, position = screen, phase = phase } };
 		}
+		/// <summary>Several fingers in the coming frame.</summary>
+		public static void Touches(params Touch[] touches) { Input.touchlist = touches; }
 		/// <summary>A finger down for one frame and up the next, at a screen point.</summary>
 		public static void Tap(Vector2 screen)
 		{

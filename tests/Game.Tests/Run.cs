@@ -25,7 +25,7 @@ namespace Game.Tests
 			{ "Stage00", Stages05to07.Stage00 },
 		};
 
-		/// <summary>What a stage alone needs in the UI scene, added by its builder.</summary>
+		/// <summary>What the next run alone needs in the UI scene (stages 5 and 7 add theirs).</summary>
 		public static System.Action UIExtra;
 
 		/// <summary>Starts a scene; extra adds to the scene what only that test needs.</summary>
@@ -34,7 +34,11 @@ namespace Game.Tests
 			Host.Verbose = false;
 			Program.RegisterScenes();
 			foreach (var stage in Stages) Host.RegisterScene(stage.Key, stage.Value);
-			Host.RegisterScene("UI", () => { UIScene.Build(); if (UIExtra != null) UIExtra(); });
+			var uiextra = UIExtra;
+			if (scene == "Stage05") uiextra = Stages05to07.Tutorial;
+			if (scene == "Stage07") uiextra = Stages05to07.SakuraInput;
+			UIExtra = null;
+			Host.RegisterScene("UI", () => { UIScene.Build(); if (uiextra != null) uiextra(); });
 			Host.RegisterScene("Result", () => new GameObject("Result"));
 			if (extra != null)
 			{
@@ -43,9 +47,6 @@ namespace Game.Tests
 			}
 			Host.Reset();
 			Session.AllDelete();
-			UIExtra = null;
-			if (scene == "Stage05") UIExtra = Stages05to07.Tutorial;
-			if (scene == "Stage07") UIExtra = Stages05to07.SakuraInput;
 			CameraFade.IsFadeLock = false;
 			Loads.Clear();
 			Host.OnFrame = null;
