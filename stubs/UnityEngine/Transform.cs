@@ -73,10 +73,18 @@ namespace UnityEngine
 			var s = lossyScale;
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
+		/// <summary>A child by name, or by a path of names ("a/b").</summary>
 		public Transform Find(string n)
 		{
-			foreach (var c in children) if (c.name == n) return c;
-			return null;
+			var t = this;
+			foreach (var part in n.Split('/'))
+			{
+				Transform next = null;
+				foreach (var c in t.children) if (c.name == part) { next = c; break; }
+				if (next == null) return null;
+				t = next;
+			}
+			return t;
 		}
 	}
 }
