@@ -39,7 +39,7 @@ namespace Game.Tests
 		[Fact]
 		public void StageSelectLoadsSelect()
 		{
-			Host.RegisterScene("Select", () => new GameObject("Select"));
+			
 			Title();
 			HomeScene.home.OnStageSelect();
 			Assert.True(Host.RunUntil(() => Run.Loads.Contains("Select")));

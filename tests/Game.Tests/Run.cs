@@ -40,6 +40,9 @@ namespace Game.Tests
 			UIExtra = null;
 			Host.RegisterScene("UI", () => { UIScene.Build(); if (uiextra != null) uiextra(); });
 			Host.RegisterScene("Result", () => new GameObject("Result"));
+			Host.RegisterScene("Select", () => new GameObject("Select"));
+			foreach (var own in Scenes) Host.RegisterScene(own.Key, own.Value);
+			Scenes.Clear();
 			if (extra != null)
 			{
 				var build = Stages[scene];
@@ -57,9 +60,12 @@ namespace Game.Tests
 		/// <summary>Starts a scene that only a test needs, built by the given builder.</summary>
 		public static void Scene(System.Action build, string name = "Test")
 		{
-			Host.RegisterScene(name, build);
+			Scenes[name] = build;
 			Start(name);
 		}
+
+		/// <summary>Scenes that only the next run needs, by name.</summary>
+		public static Dictionary<string, System.Action> Scenes = new Dictionary<string, System.Action>();
 
 		/// <summary>An object in a close-up whose tap calls the target's method, as the scene wires it.</summary>
 		public static EscapeSystem.UpObjEvent UpEvent(Transform parent, string name, MonoBehaviour target = null, string method = null, params object[] args)

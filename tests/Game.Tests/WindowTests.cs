@@ -103,7 +103,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheMenuOpensAndClosesWithItsCollidersAndAdsAndRunsItsButtons()
 		{
-			Host.RegisterScene("Select", () => new GameObject("Select"));
+			
 			Run.Stage("Stage01");
 			var menu = UIScene.menu;
 			Assert.True(Player.Press(UIScene.topbar.Home, UIScene.toolbar.OnHome));
