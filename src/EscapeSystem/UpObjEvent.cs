@@ -37,17 +37,22 @@ namespace EscapeSystem
 			set { CacheTransform.position = value; }
 		}
 
+		/// <summary>The 3D collider's state, or else the 2D collider's, as BgObjEvent's.</summary>
 		public bool IsColl
 		{
 			get
 			{
-				var coll = GetComponent<Collider2D>();
-				return coll != null && coll.enabled;
+				var coll3d = GetComponent<Collider>();
+				if (coll3d != null) return coll3d.enabled;
+				var coll2d = GetComponent<Collider2D>();
+				return coll2d != null && coll2d.enabled;
 			}
 			set
 			{
-				var coll = GetComponent<Collider2D>();
-				if (coll != null) coll.enabled = value;
+				var coll3d = GetComponent<Collider>();
+				var coll2d = GetComponent<Collider2D>();
+				if (coll3d != null) coll3d.enabled = value;
+				else if (coll2d != null) coll2d.enabled = value;
 			}
 		}
 
