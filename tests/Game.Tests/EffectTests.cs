@@ -21,17 +21,26 @@ namespace Game.Tests
 			return Make.Fill(new AmbienteLight.LightOption(), "searchtag", tag, "lightcolor", new HSV(hue, 1f, 1f));
 		}
 
+		/// <summary>A light with a red and a blue option.</summary>
+		static AmbienteLight Ambient(out Light light)
+		{
+			AmbienteLight ambient = null;
+			Light made = null;
+			Run.Scene(() =>
+			{
+				made = Make.Obj("Light").AddComponent<Light>();
+				ambient = Make.Add<AmbienteLight>(Make.Obj("Ambient"), "light", made,
+					"lightoptions", new List<AmbienteLight.LightOption> { Option("赤", 0f), Option("青", 2f / 3f) });
+			});
+			light = made;
+			return ambient;
+		}
+
 		[Fact]
 		public void AmbienteLightBlendsTowardEachOptionInTurnAndWraps()
 		{
-			AmbienteLight ambient = null;
-			Light light = null;
-			Run.Scene(() =>
-			{
-				light = Make.Obj("Light").AddComponent<Light>();
-				ambient = Make.Add<AmbienteLight>(Make.Obj("Ambient"), "light", light,
-					"lightoptions", new List<AmbienteLight.LightOption> { Option("赤", 0f), Option("青", 2f / 3f) });
-			});
+			Light light;
+			var ambient = Ambient(out light);
 			ambient.LerpLight(1f);
 			Host.RunFor(0.95f);
 			Near(Color.red, light.color);
@@ -44,14 +53,8 @@ namespace Game.Tests
 		[Fact]
 		public void AmbienteLightSetsByTagAndThroughHsv()
 		{
-			AmbienteLight ambient = null;
-			Light light = null;
-			Run.Scene(() =>
-			{
-				light = Make.Obj("Light").AddComponent<Light>();
-				ambient = Make.Add<AmbienteLight>(Make.Obj("Ambient"), "light", light,
-					"lightoptions", new List<AmbienteLight.LightOption> { Option("赤", 0f), Option("青", 2f / 3f) });
-			});
+			Light light;
+			var ambient = Ambient(out light);
 			ambient.SetLightColor("青");
 			Near(new Color(0, 0, 1), light.color);
 			ambient.SetLightColor("緑");
