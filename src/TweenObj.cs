@@ -68,7 +68,7 @@ public class TweenObj
 	{
 		foreach (var tween in Get(types))
 		{
-			tween.enabled = false;
+			// forward first, so the beginning is the tween's from value
 			tween.PlayForward();
 			tween.ResetToBeginning();
 			tween.enabled = false;

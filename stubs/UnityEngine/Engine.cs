@@ -53,7 +53,7 @@ namespace UnityEngine
 			object result = null;
 			try { result = m.Invoke(target, args); }
 			catch (TargetInvocationException e) { Report(e.InnerException); return null; }
-			if (result is IEnumerator && target is MonoBehaviour && (name == "Start" || name == "Awake"))
+			if (result is IEnumerator && target is MonoBehaviour && name == "Start")
 				((MonoBehaviour)target).StartCoroutine((IEnumerator)result);
 			return result;
 		}
