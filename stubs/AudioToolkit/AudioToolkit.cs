@@ -22,15 +22,14 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 [Serializable]
 public class AudioItem
 {
-	public string Name;
+	public string id;
 	public float length = 0.5f;
 	public AudioItem() { }
-	public AudioItem(string name, float length) { Name = name; this.length = length; }
+	public AudioItem(string id, float length) { this.id = id; this.length = length; }
 }
 
 public class AudioObject : UnityEngine.Object
 {
-	public string audioID;
 	public float clipLength;
 }
 
@@ -46,11 +45,11 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 	{
 		var ac = Instance;
 		if (ac == null) { Debug.LogWarning("No AudioController: " + audioID); return null; }
-		var item = ac.items.FirstOrDefault(i => i.Name == audioID);
-		if (item == null) { Debug.LogWarning("Audio item with name '" + audioID + "' does not exist"); return null; }
+		var item = ac.items.FirstOrDefault(i => i.id == audioID);
+		if (item == null) { Debug.LogWarning("No audio item is named " + audioID); return null; }
 		ac.played.Add(audioID);
 		ac.endtimes[audioID] = Time.time + item.length;
-		return new AudioObject { name = audioID, audioID = audioID, clipLength = item.length };
+		return new AudioObject { name = audioID, clipLength = item.length };
 	}
 	public static bool IsPlaying(string audioID)
 	{

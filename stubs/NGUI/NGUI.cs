@@ -11,52 +11,42 @@ using UnityEngine;
 public class EventDelegate
 {
 	public delegate void Callback();
-	[SerializeField] MonoBehaviour mTarget;
-	[SerializeField] string mMethodName;
+	[SerializeField] MonoBehaviour receiver;
+	[SerializeField] string method;
 	public object[] parameters;
-	public bool oneShot;
-	Callback mCachedCallback;
+	Callback call;
 
 	public EventDelegate() { }
-	public EventDelegate(Callback call) { mCachedCallback = call; }
+	public EventDelegate(Callback callback) { call = callback; }
 	/// <summary>As a scene stores it: a target, a method name and any parameters.</summary>
 	public EventDelegate(MonoBehaviour target, string methodName, params object[] args)
 	{
-		mTarget = target;
-		mMethodName = methodName;
+		receiver = target;
+		method = methodName;
 		parameters = args;
 	}
-	public MonoBehaviour target { get { return mTarget; } }
-	public string methodName { get { return mMethodName; } }
-	public bool isValid { get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); } }
 
+	/// <summary>Runs the callback, or else the named method (private too) with its parameters.</summary>
 	public bool Execute()
 	{
-		if (mCachedCallback != null) { mCachedCallback(); return true; }
-		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
-		int argc = parameters == null ? 0 : parameters.Length;
-		MethodInfo m = null;
-		for (var t = mTarget.GetType(); t != null && m == null; t = t.BaseType)
-			m = t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.FirstOrDefault(x => x.Name == mMethodName && x.GetParameters().Length == argc);
-		if (m == null) { Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType()); return false; }
-		try { m.Invoke(mTarget, argc == 0 ? null : parameters); }
+		if (call != null) { call(); return true; }
+		if (receiver == null || string.IsNullOrEmpty(method)) return false;
+		int count = parameters == null ? 0 : parameters.Length;
+		MethodInfo found = null;
+		for (var t = receiver.GetType(); t != null && found == null; t = t.BaseType)
+			found = t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == count);
+		if (found == null) { Debug.LogError("EventDelegate: " + receiver.GetType() + " has no method " + method); return false; }
+		try { found.Invoke(receiver, count == 0 ? null : parameters); }
 		catch (TargetInvocationException e) { throw e.InnerException; }
 		return true;
 	}
+	/// <summary>Runs each delegate of the list in turn; a delegate may change the list as it runs.</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
-		for (int i = 0; i < list.Count; )
-		{
-			var del = list[i];
-			if (del == null) { list.RemoveAt(i); continue; }
-			del.Execute();
-			if (i >= list.Count) break;
-			if (list[i] != del) continue;
-			if (del.oneShot) { list.RemoveAt(i); continue; }
-			i++;
-		}
+		foreach (var del in list.ToArray())
+			if (del != null) del.Execute();
 	}
 	public static void Set(List<EventDelegate> list, Callback callback)
 	{
@@ -75,15 +65,14 @@ public class EventDelegate
 
 public class UIWidget : MonoBehaviour
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { Top, Center }
 	public Color color = Color.white;
 	public int width = 100;
 	public int height = 100;
 	public float alpha { get { return color.a; } set { color.a = value; } }
 	public GameObject cachedGameObject { get { return gameObject; } }
 	public Transform cachedTransform { get { return transform; } }
-	public int anchorupdates;
-	public void UpdateAnchors() { anchorupdates++; }
+	public void UpdateAnchors() { }
 	/// <summary>Fits the widget's box collider to the widget.</summary>
 	public void ResizeCollider()
 	{
@@ -115,19 +104,19 @@ public class UI2DSprite : UIBasicSprite
 
 public class UILabel : UIWidget
 {
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Overflow { ResizeHeight }
 	public int fontSize = 20;
 	public int spacingY = 0;
-	string mText = "";
-	Overflow mOverflow = Overflow.ShrinkContent;
-	public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; Fit(); } }
-	public string text { get { return mText; } set { mText = value ?? ""; Fit(); } }
+	string content = "";
+	bool resizeheight;
+	public Overflow overflowMethod { set { resizeheight = value == Overflow.ResizeHeight; Fit(); } }
+	public string text { get { return content; } set { content = value ?? ""; Fit(); } }
 	/// <summary>With ResizeHeight the height follows the wrapped lines of the text.</summary>
 	void Fit()
 	{
-		if (mOverflow != Overflow.ResizeHeight) return;
+		if (!resizeheight) return;
 		int perline = Math.Max(1, width / Math.Max(1, fontSize));
-		int lines = mText.Split('\n').Sum(l => Math.Max(1, (l.Length + perline - 1) / perline));
+		int lines = content.Split('\n').Sum(l => Math.Max(1, (l.Length + perline - 1) / perline));
 		height = lines * (fontSize + spacingY);
 	}
 }
@@ -145,21 +134,18 @@ public class UIPanel : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
-	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
-	public int resets;
+	public UIWidget.Pivot contentPivot;
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
-	public void ResetPosition() { resets++; }
+	public void ResetPosition() { }
 }
 
 public class UIScrollBar : MonoBehaviour
 {
-	public float value;
 }
 
 public class UICenterOnChild : MonoBehaviour
 {
-	public int recenters;
-	public void Recenter() { recenters++; }
+	public void Recenter() { }
 }
 
 public class UIInput : MonoBehaviour
@@ -205,64 +191,49 @@ public static class NGUITools
 public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
-	public float delay;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
-	public static UITweener current;
-	float mFactor;
-	float mSign = 1f;
-	bool mStarted;
-	float mStartTime;
+	float progress;
+	float direction = 1f;
 
-	public float tweenFactor { get { return mFactor; } }
-	public bool isForward { get { return mSign > 0; } }
+	public float tweenFactor { get { return progress; } }
+	public bool isForward { get { return direction > 0; } }
 
+	/// <summary>Moves the value one frame on; at either end it stops and runs onFinished.</summary>
 	void Update()
 	{
-		if (!mStarted) { mStarted = true; mStartTime = Time.time + delay; return; }
-		if (Time.time < mStartTime) return;
-		mFactor += (duration > 0f ? Time.deltaTime / duration : 1f) * mSign;
-		if (mFactor >= 1f || mFactor <= 0f)
-		{
-			mFactor = Mathf.Clamp01(mFactor);
-			Sample(mFactor, true);
-			enabled = false;
-			var prev = current;
-			current = this;
-			EventDelegate.Execute(onFinished);
-			current = prev;
-		}
-		else Sample(mFactor, false);
+		progress += (duration > 0f ? Time.deltaTime / duration : 1f) * direction;
+		bool ended = progress >= 1f || progress <= 0f;
+		progress = Mathf.Clamp01(progress);
+		OnUpdate(progress, ended);
+		if (!ended) return;
+		enabled = false;
+		EventDelegate.Execute(onFinished);
 	}
 
-	public void Sample(float factor, bool isFinished) { OnUpdate(Mathf.Clamp01(factor), isFinished); }
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
 	public void PlayForward() { Play(true); }
 	public void PlayReverse() { Play(false); }
 	public void Play(bool forward)
 	{
-		mSign = forward ? 1f : -1f;
-		mStarted = false;
+		direction = forward ? 1f : -1f;
 		enabled = true;
 	}
 	public void ResetToBeginning()
 	{
-		mStarted = false;
-		mFactor = mSign < 0 ? 1f : 0f;
-		Sample(mFactor, false);
+		progress = direction < 0 ? 1f : 0f;
+		OnUpdate(progress, false);
 	}
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
-	protected static T Begin<T>(GameObject go, float duration) where T : UITweener
+	/// <summary>Starts this tween over from the beginning, forwards, for the given time.</summary>
+	protected void Restart(float time)
 	{
-		var comp = go.GetComponent<T>() ?? go.AddComponent<T>();
-		comp.mStarted = false;
-		comp.mFactor = 0f;
-		comp.mSign = 1f;
-		comp.duration = duration;
-		comp.enabled = true;
-		return comp;
+		progress = 0f;
+		direction = 1f;
+		duration = time;
+		enabled = true;
 	}
 }
 
@@ -299,10 +270,11 @@ public class TweenPosition : UITweener
 	protected override void OnUpdate(float factor, bool isFinished) { value = from + (to - from) * factor; }
 	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
 	{
-		var comp = Begin<TweenPosition>(go, duration);
+		var comp = go.GetComponent<TweenPosition>() ?? go.AddComponent<TweenPosition>();
+		comp.Restart(duration);
 		comp.from = comp.value;
 		comp.to = pos;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
+		if (duration <= 0f) { comp.OnUpdate(1f, true); comp.enabled = false; }
 		return comp;
 	}
 }

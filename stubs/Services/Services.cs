@@ -56,8 +56,7 @@ namespace AssetBundles
 
 	public static class AssetBundleManager
 	{
-		public static string source;
-		public static void SetSourceAssetBundleURL(string url) { source = url; }
+		public static void SetSourceAssetBundleURL(string url) { }
 		/// <summary>No bundle server: the operation ends at once and nothing is fetched.</summary>
 		public static AssetBundleLoadManifestOperation Initialize() { return new AssetBundleLoadManifestOperation(); }
 	}

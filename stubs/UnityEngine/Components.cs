@@ -11,7 +11,6 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Vector2 size = Vector2.one;
-		public Bounds bounds { get { return new Bounds(Vector3.zero, size); } }
 	}
 
 	public class Renderer : Component
@@ -37,7 +36,6 @@ namespace UnityEngine
 
 	public abstract class Collider2D : Behaviour
 	{
-		public Vector2 offset;
 		internal bool Live { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
 		public abstract bool OverlapPoint(Vector2 point);
 	}
@@ -48,7 +46,7 @@ namespace UnityEngine
 		public override bool OverlapPoint(Vector2 point)
 		{
 			var s = transform.lossyScale;
-			var c = transform.position + new Vector3(offset.x * s.x, offset.y * s.y, 0);
+			var c = transform.position;
 			float hx = Math.Abs(size.x * s.x) / 2, hy = Math.Abs(size.y * s.y) / 2;
 			return point.x >= c.x - hx && point.x <= c.x + hx && point.y >= c.y - hy && point.y <= c.y + hy;
 		}
@@ -59,7 +57,7 @@ namespace UnityEngine
 		public Vector2[] points = new Vector2[0];
 		public override bool OverlapPoint(Vector2 point)
 		{
-			var p = points.Select(v => (Vector2)transform.TransformPoint(v + offset)).ToArray();
+			var p = points.Select(v => (Vector2)transform.TransformPoint(v)).ToArray();
 			bool inside = false;
 			for (int i = 0, j = p.Length - 1; i < p.Length; j = i++)
 				if ((p[i].y > point.y) != (p[j].y > point.y) &&
@@ -190,7 +188,6 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public float intensity = 1f;
-		public LightType type = LightType.Point;
 	}
 
 	/// <summary>Records the state asked for; animation events are fired by the host, as a clip would.</summary>
@@ -210,11 +207,10 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public float length = 1f;
-		public string clip;
 		float endtime = -1f;
 		public bool isPlaying { get { return Time.time < endtime; } }
 		public bool Play() { endtime = Time.time + length; return true; }
-		public bool Play(string animation) { clip = animation; return Play(); }
+		public bool Play(string animation) { return Play(); }
 	}
 
 	public class ParticleSystem : Component
@@ -223,7 +219,6 @@ namespace UnityEngine
 		public int emitted;
 		public int plays;
 		public void Play() { isPlaying = true; plays++; }
-		public void Stop() { isPlaying = false; }
 		public void Emit(int count) { emitted += count; }
 	}
 

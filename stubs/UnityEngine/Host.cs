@@ -34,7 +34,6 @@ namespace UnityEngine
 		/// <summary>A scene is a builder: it creates the scene's objects and fills their fields.</summary>
 		public static void RegisterScene(string name, Action builder)
 		{
-			if (!SceneManager.builders.ContainsKey(name)) SceneManager.buildorder.Add(name);
 			SceneManager.builders[name] = builder;
 		}
 
@@ -48,7 +47,6 @@ namespace UnityEngine
 			openedurls.Clear();
 			errors.Clear();
 			Time.time = Time.realtimeSinceStartup = Time.deltaTime = 0;
-			Time.frameCount = 0;
 			Input.touchlist = new Touch[0];
 			Input.mouse = Input.mouseprev = false;
 			Input.acceleration = new Vector3(0, -1, 0);
@@ -67,7 +65,6 @@ namespace UnityEngine
 			Time.deltaTime = FrameTime;
 			Time.time += FrameTime;
 			Time.realtimeSinceStartup += FrameTime;
-			Time.frameCount++;
 			Engine.Frame();
 			Input.mouseprev = Input.mouse;
 			Input.touchlist = Input.touchlist.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
@@ -112,7 +109,6 @@ namespace UnityEngine
 			Input.mouse = pressed;
 		}
 		public static void Tilt(Vector3 acceleration) { Input.acceleration = acceleration; }
-		public static void ScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
 		public static void AndroidAnswer(string method, object value) { AndroidJavaObject.answers[method] = value; }
 
 		/// <summary>Fills a serialized field by name, as the engine does when it loads a scene.</summary>
@@ -149,6 +145,5 @@ namespace UnityEngine
 		{
 			return new Sprite { name = name, size = new Vector2(width, height) };
 		}
-		public static TextAsset Text(string name, string text) { return new TextAsset { name = name, text = text }; }
 	}
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Engine.pendingdestroy.Add(obj);
 		}
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -46,7 +45,6 @@ namespace UnityEngine
 		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type)
 		{
@@ -200,7 +198,6 @@ namespace UnityEngine
 					Engine.Call(this, value ? "OnEnable" : "OnDisable", null);
 			}
 		}
-		public bool isActiveAndEnabled { get { return isenabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -210,7 +207,7 @@ namespace UnityEngine
 			if (routine == null) return null;
 			if (!gameObject.activeInHierarchy)
 			{
-				Debug.LogWarning("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				Debug.LogWarning("StartCoroutine on inactive " + name + ": not started");
 				return null;
 			}
 			var co = new Coroutine(this, routine);
@@ -223,11 +220,6 @@ namespace UnityEngine
 			foreach (var co in Engine.coroutines) if (co.owner == this && co.root == routine) co.Stop();
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-		public void StopAllCoroutines()
-		{
-			foreach (var co in Engine.coroutines) if (co.owner == this) co.Stop();
-		}
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object
@@ -311,17 +303,9 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return predicate(); } }
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal Func<bool> done = () => true;
 		public bool isDone { get { return done(); } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 }

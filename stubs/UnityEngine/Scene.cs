@@ -13,15 +13,12 @@ namespace UnityEngine.SceneManagement
 		internal class Data
 		{
 			public string name;
-			public int buildIndex;
 			public List<GameObject> objects = new List<GameObject>();
 		}
 		Data data;
 		internal Scene(Data d) { data = d; }
 		public string name { get { return data == null ? null : data.name; } }
-		public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
 		public bool isLoaded { get { return data != null && SceneManager.loaded.Contains(data); } }
-		public bool IsValid() { return data != null; }
 		public GameObject[] GetRootGameObjects()
 		{
 			if (data == null) return new GameObject[0];
@@ -32,13 +29,11 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		internal static Dictionary<string, Action> builders = new Dictionary<string, Action>();
-		internal static List<string> buildorder = new List<string>();
 		internal static List<Scene.Data> loaded = new List<Scene.Data>();
 		internal static Scene.Data activescene;
-		internal static Scene.Data dontdestroy = new Scene.Data { name = "DontDestroyOnLoad", buildIndex = -1 };
+		internal static Scene.Data dontdestroy = new Scene.Data { name = "DontDestroyOnLoad" };
 		static List<KeyValuePair<string, LoadSceneMode>> queue = new List<KeyValuePair<string, LoadSceneMode>>();
 
-		public static int sceneCount { get { return loaded.Count; } }
 		public static Scene GetActiveScene() { return new Scene(activescene); }
 		public static Scene GetSceneByName(string name) { return new Scene(loaded.FirstOrDefault(s => s.name == name)); }
 
@@ -48,7 +43,7 @@ namespace UnityEngine.SceneManagement
 		{
 			if (!builders.ContainsKey(sceneName))
 			{
-				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+				Debug.LogError("No scene builder is registered for " + sceneName);
 				return;
 			}
 			queue.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
@@ -71,7 +66,7 @@ namespace UnityEngine.SceneManagement
 						foreach (var go in s.GetRoots()) Engine.DestroyNow(go);
 					loaded.Clear();
 				}
-				var data = new Scene.Data { name = q.Key, buildIndex = buildorder.IndexOf(q.Key) };
+				var data = new Scene.Data { name = q.Key };
 				loaded.Add(data);
 				if (q.Value == LoadSceneMode.Single || activescene == null || !loaded.Contains(activescene)) activescene = data;
 				Engine.loading = true;

@@ -18,20 +18,19 @@ public class tk2dCamera : MonoBehaviour
 
 public class tk2dBaseSprite : MonoBehaviour
 {
-	public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
+	public enum Anchor { MiddleCenter }
 }
 
-/// <summary>Places its object at an anchor point of a camera's view plus a pixel offset.</summary>
+/// <summary>Places its object at the centre of a camera's view plus a pixel offset (the game anchors only there).</summary>
 public class tk2dCameraAnchor : MonoBehaviour
 {
 	public Camera AnchorCamera;
 	public Vector2 AnchorOffsetPixels;
-	public tk2dBaseSprite.Anchor AnchorPoint = tk2dBaseSprite.Anchor.UpperLeft;
+	public tk2dBaseSprite.Anchor AnchorPoint;
 	public void ForceUpdateTransform()
 	{
 		if (AnchorCamera == null) return;
-		int a = (int)AnchorPoint;
-		var screen = new Vector3(Screen.width * (a % 3) / 2f + AnchorOffsetPixels.x, Screen.height * (a / 3) / 2f + AnchorOffsetPixels.y, 0);
+		var screen = new Vector3(Screen.width / 2f + AnchorOffsetPixels.x, Screen.height / 2f + AnchorOffsetPixels.y, 0);
 		var world = AnchorCamera.ScreenToWorldPoint(screen);
 		transform.position = new Vector3(world.x, world.y, transform.position.z);
 	}

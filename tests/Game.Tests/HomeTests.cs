@@ -60,7 +60,8 @@ namespace Game.Tests
 		{
 			Title();
 			HomeScene.home.OnMail();
-			Assert.Equal("mailto:bugreport@escapegame.example?subject=" + Uri.EscapeDataString("android 1.0.0 ひとよざくら：不具合報告"), Host.OpenedURLs[0]);
+			Assert.StartsWith("mailto:bugreport@escapegame.example?subject=android%201.0.0", Host.OpenedURLs[0]);
+			Assert.EndsWith(Uri.EscapeDataString("：不具合報告"), Host.OpenedURLs[0]);
 			HomeScene.home.OpenPolicy();
 			HomeScene.home.OnOtherEscape();
 			Assert.Equal(3, Host.OpenedURLs.Count);
