@@ -20,6 +20,7 @@ namespace Example
 		public static UIToolBar toolbar;
 		public static UIBottombar bottombar;
 		public static UITopbar topbar;
+		public static UIJoyStick joystick;
 		public static UIMenu menu;
 		public static UIStageClear clear;
 		public static GameObject clearpanel, clearobj;
@@ -68,13 +69,18 @@ namespace Example
 
 			var bottom = Make.Obj("Bottombar", bar.transform, 0, -4.6f);
 			bottom.AddComponent<UIAnchor>();
+			var stick = Make.Obj("JoyStick", bottom.transform, 1.6f, 1.4f);
+			var stickbg = Make.Sprite("Bg", stick.transform);
+			stickbg.height = 2;
+			joystick = Make.Add<UIJoyStick>(stick, "joystick", Make.Sprite("Knob", stickbg.transform), "bgsprite", stickbg);
 			bottombar = Make.Add<UIBottombar>(bottom,
 				"left", Arrow("Left", bottom.transform, -2.4f),
 				"right", Arrow("Right", bottom.transform, 2.4f),
 				"upclose", Make.Button("UpClose", bottom.transform, 0),
 				"bgupclose", Make.Button("BgUpClose", bottom.transform, 0.8f),
 				"bg05close", Make.Button("Bg05Close", bottom.transform, -0.8f),
-				"bg06close", Make.Button("Bg06Close", bottom.transform, -1.6f));
+				"bg06close", Make.Button("Bg06Close", bottom.transform, -1.6f),
+				"joystick", joystick);
 			bottombar.GetBg05Close.IsActive = false;
 			bottombar.GetBg06Close.IsActive = false;
 			toolbar = Make.Add<UIToolBar>(bar, "topbar", topbar, "bottombar", bottombar);

@@ -19,8 +19,8 @@ namespace EscapeSystem
 
 		public static class EventType
 		{
-			/// <summary>An object that takes one press a frame.</summary>
-			public const int Push = 2;
+			/// <summary>An object that takes one press a frame: the type a 2D object wakes with.</summary>
+			public const int Push = 0;
 		}
 	}
 }

@@ -77,8 +77,8 @@ namespace UI
 		/// </summary>
 		public void SetEvent(EventDelegate.Callback _callback)
 		{
-			// Replaces every earlier callback, including ones added through AddEvent; null sets none.
-			callback = () => {if(_callback != null) _callback();};
+			// Replaces every earlier callback, including ones added through AddEvent.
+			callback = () => {_callback();};
 		}
 		/// <summary>
 		/// コールバックを追加

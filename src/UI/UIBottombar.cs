@@ -148,6 +148,8 @@ namespace UI
 		{
 			UpClose.SetActive(false, false);
 			bgupclose.SetActive(false, false);
+			if (joystick != null)
+				joystick.Init();
 			// Includes inactive children, so colliders under hidden objects are switched by
 			// IsCollActive as well.
 			var childs = CacheTransform.GetAllChildren<Collider2D>(true);

@@ -289,6 +289,8 @@ namespace UI
 
 		public void JoyStickActive(bool isactive)
 		{
+			if (Bottombar.JoyStick != null)
+				Bottombar.JoyStick.IsActive = isactive;
 		}
 
 

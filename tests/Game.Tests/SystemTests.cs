@@ -91,23 +91,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheJoystickTurnsA3DItemViewAboutItsAllowedAxes()
+		public void TheJoystickShowsOverA3DItemViewAndADragTurnsItAboutItsAllowedAxes()
 		{
-			Run.UIExtra = () => Make.Fill(UIScene.bottombar, "joystick", Make.Obj("JoyStick", UIScene.bottombar.transform).AddComponent<UIJoyStick>());
 			Run.Stage("Stage01", () =>
 			{
 				var view = StageScene.UpView("立体");
 				view.dimensiontype = UpObj.DimensionType.Three;
 				view.roteaxis = UpObj.RoteAxis.X;
+				var scenery = StageScene.UpView("景色");
+				scenery.dimensiontype = UpObj.DimensionType.Three;
+				scenery.upobjtype = UpObj.UpObjType.Normal;
 			});
+			var stick = UIScene.joystick;
+			Assert.False(stick.IsActive);
 			StageScene.upscreen.Show("立体");
-			UIScene.bottombar.JoyStick.JoyStickEvent(new Vector2(0.5f, 1f));
-			var euler = StageScene.upscreen.NowUpObjRotation.eulerAngles;
-			Assert.Equal(3f, euler.y, 2);
+			Assert.True(stick.IsActive);
+			// Held up and right past the stick's reach: the axis is (0.71, 0.71), and only the yaw is allowed.
+			Host.Mouse(UIScene.camera.WorldToScreenPoint(stick.JoyStickBgInfo.position + new Vector3(1f, 1f, 0)), true);
+			stick.JoyStickDown();
+			Host.Step();
+			stick.JoyStickUp();
+			Host.Step();
+			var euler = StageScene.upscreen.GetUpObj("立体").LocalRotation.eulerAngles;
+			Assert.Equal(6f * 0.7071f, euler.y, 2);
 			Assert.Equal(0f, euler.x, 2);
-			StageScene.upscreen.GetUpObj("立体").roteaxis = UpObj.RoteAxis.X | UpObj.RoteAxis.Y;
-			UIScene.bottombar.JoyStick.JoyStickEvent(new Vector2(0f, 1f));
-			Assert.Equal(6f, StageScene.upscreen.NowUpObjRotation.eulerAngles.x, 2);
+			StageScene.upscreen.Show("景色");
+			Assert.False(stick.IsActive);
 		}
 
 		[Fact]
@@ -206,10 +215,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void APushObjectTakesOneDownAFrame()
+		public void A2DObjectTakesOneDownAFrameAndA3DObjectTakesEvery()
 		{
-			Run.Stage("Stage01", TapRoom);
-			push.type = IObjEvent.EventType.Push;
+			Run.Stage("Stage01", () => { TapRoom(); b.eventtype = BgObjEvent.EventType.オブジェクト3D; });
 			var touch = new Touch { position = Screen(push), phase = TouchPhase.Began };
 			Host.Touches(touch, touch);
 			Host.Step();
@@ -217,10 +225,10 @@ namespace Game.Tests
 			Host.Touches(touch, touch);
 			Host.Step();
 			Assert.Equal(2, probe.calls.Count);
-			push.type = 0;
+			touch.position = Screen(b);
 			Host.Touches(touch, touch);
 			Host.Step();
-			Assert.Equal(4, probe.calls.Count);
+			Assert.Equal(new[] { "push", "push", "B down", "B down" }, probe.calls);
 		}
 
 		[Fact]
