@@ -15,8 +15,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StartLoadsStage01OnceHoweverOftenPressed()
+		public void TheClearedBadgeShowsAfterTheLastStageAndStartLoadsStage01Once()
 		{
+			Title(1);
+			Assert.True(HomeScene.clearobj.activeSelf);
 			Title();
 			Assert.False(HomeScene.clearobj.activeSelf);
 			HomeScene.home.OnGameStart();
@@ -25,15 +27,6 @@ namespace Game.Tests
 			HomeScene.home.OnGameStart();
 			Assert.True(Host.RunUntil(() => Stage01Scene.stage != null && Stage01Scene.stage.IsInit));
 			Assert.Equal(new[] { "Home", "Stage01", "UI" }, Run.Loads);
-		}
-
-		[Fact]
-		public void ClearedBadgeShowsOnlyAfterTheLastStage()
-		{
-			Run.Start("Home");
-			PlayerPrefs.SetInt("stage7_clear", 1);
-			Assert.True(Host.RunUntil(() => HomeScene.title.activeSelf));
-			Assert.True(HomeScene.clearobj.activeSelf);
 		}
 
 		[Fact]

@@ -121,7 +121,7 @@ namespace Game.Tests
 			Assert.Equal(new List<int> { 1, 0, 0 }, Last);
 			countlock.CollDisable();
 			Assert.All(buttons, b => Assert.False(b.IsColl));
-			Assert.All(buttons, b => Assert.True(b.IsTweenStop));
+			Assert.All(buttons, b => Assert.False(b.GetComponent<TweenAlpha>().enabled));
 		}
 
 		[Fact]

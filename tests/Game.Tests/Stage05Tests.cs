@@ -11,7 +11,7 @@ namespace Game.Tests
 		{
 			Run.Stage("Stage05");
 			Assert.True(Host.RunUntil(() => S.tutorial.IsActive));
-			Assert.True(Player.Press(S.tutorial.gameObject, S.tutorial.OnTutorialClose));
+			Assert.True(Player.Press(S.tutorial.transform.Find("Body").gameObject, S.tutorial.OnTutorialClose));
 			Assert.Equal(1, Player.Dialogue());
 			Host.RunUntil(() => !StageScene.manager.GetBgObj.IsColl, 3f);
 		}
@@ -29,11 +29,15 @@ namespace Game.Tests
 			Player.Arrow(true);
 			Assert.Equal("（移動1回目）", Line());
 			Player.Dialogue();
+			Player.Arrow(true);
+			Player.Dialogue();
 			Player.TapBg(S.objs["金"]);
+			Assert.False(Session.GetBool("gold_tap"));
+			Player.Arrow(false);
+			Player.Dialogue();
 			Player.TapBg(S.objs["赤1"]);
 			Assert.Equal("1番目の色、見つけたね。".Replace("1", "１"), Line());
 			Player.Dialogue();
-			Assert.False(Session.GetBool("gold_tap"));
 			Player.Arrow(true);
 			Player.Dialogue();
 			Player.TapItem(0);

@@ -66,9 +66,10 @@ namespace Game.Tests
 		public static void Tutorial()
 		{
 			var go = Make.Obj("Tutorial", UIScene.manager.transform);
-			var coll = Make.Box(go);
+			var body = Make.Obj("Body", go.transform, active: false);
+			var coll = Make.Box(body);
 			coll.enabled = false;
-			tutorial = Make.Add<UISt05Tutorial>(go, "body", Make.Obj("Body", go.transform, active: false), "coll", coll);
+			tutorial = Make.Add<UISt05Tutorial>(go, "body", body, "coll", coll);
 		}
 
 		public static void SakuraInput()
