@@ -78,7 +78,7 @@ namespace UI
 		public void SetEvent(EventDelegate.Callback _callback)
 		{
 			// Replaces every earlier callback, including ones added through AddEvent.
-			callback = () => {_callback();};
+			callback = _callback;
 		}
 		/// <summary>
 		/// コールバックを追加

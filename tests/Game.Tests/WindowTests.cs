@@ -119,6 +119,8 @@ namespace Game.Tests
 			Assert.StartsWith("mailto:support@studio.example?subject=android%201.0.0", Host.OpenedURLs[0]);
 			menu.OnOtherEscape();
 			Assert.Equal("https://games.example/other", Host.OpenedURLs[1]);
+			menu.OnAnswer();
+			Assert.True(menu.IsAnswewr);
 			menu.OnSelect();
 			Assert.True(Host.RunUntil(() => Run.Loads.Contains("Select")));
 		}
