@@ -42,6 +42,10 @@ public class ClockHandRotation : MonoBehaviour {
         isrotation = true;
         // The hour wraps after 11, so twelve taps bring it back to 0.
         pushcounts[0] = (pushcounts[0] >= 11)? 0 : pushcounts[0] + 1;
+        // The hour tap sets the clock to the full hour: the minute hand turns back to 0, and so
+        // does its count.
+        pushcounts[1] = 0;
+        mincount = 0;
         if (AudioController.Instance != null)
             AudioController.Play("btn");
 
@@ -92,11 +96,11 @@ public class ClockHandRotation : MonoBehaviour {
 
         Vector3 houreuler = hands[0].localRotation.eulerAngles;
         // The hour hand moves half a degree for each minute added. For example, adding 10 minutes
-        // turns it 5 degrees.
+        // turns it 5 degrees. The minute hand moves a tenth of a degree for each second added.
         Quaternion hourtarget = Quaternion.Euler(0, 0, houreuler.z - (0.5f * addclock));
 
         Vector3 mineuler = hands[1].localRotation.eulerAngles;
-        Quaternion mintarget = Quaternion.Euler(0, 0, houreuler.z - (0.5f * addclock));
+        Quaternion mintarget = Quaternion.Euler(0, 0, mineuler.z - (0.1f * addclock));
 
         while (diff <= interval)
         {
@@ -136,7 +140,7 @@ public class ClockHandRotation : MonoBehaviour {
         }
         else if (index == 2)
         {
-            hands[1].localRotation = hourtarget;
+            hands[1].localRotation = mintarget;
         }
 
         if (OnPushedKeyCheck != null)

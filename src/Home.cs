@@ -191,8 +191,11 @@ public class Home : MonoBehaviour
 
     public void OnContinue()
     {
-        // Unlike the other buttons, this has no fade or repeat-tap guard, so repeated calls can
-        // start several transitions.
+        if (CameraFade.IsActive || istap || isotherescape)
+        {
+            return;
+        }
+        istap = true;
         StartCoroutine(IOnButton("Stage01"));
     }
 

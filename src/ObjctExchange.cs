@@ -117,7 +117,7 @@ public class ObjctExchange : MonoBehaviour {
         target.z = exchangeobjs[tapindex].LocalPosition.z;
         while (diff <= interval)
         {
-            exchangeobjs[tapindex].LocalPosition = Vector3.Lerp(target, exchangeobjs[tapindex].LocalPosition, diff / interval);
+            exchangeobjs[tapindex].LocalPosition = Vector3.Lerp(exchangeobjs[tapindex].LocalPosition, target, diff / interval);
             yield return null;
             diff = Time.realtimeSinceStartup - starttime;
         }
@@ -141,7 +141,7 @@ public class ObjctExchange : MonoBehaviour {
         target.z = exchangeobjs[tapindex].LocalPosition.z;
         while (diff <= interval)
         {
-            exchangeobjs[tapindex].LocalPosition = Vector3.Lerp(target, exchangeobjs[tapindex].LocalPosition, diff / interval);
+            exchangeobjs[tapindex].LocalPosition = Vector3.Lerp(exchangeobjs[tapindex].LocalPosition, target, diff / interval);
             yield return null;
             diff = Time.realtimeSinceStartup - starttime;
         }

@@ -55,7 +55,7 @@ public class ObjectRangeHit : MonoBehaviour {
             }
         }
 
-        for(int i=0; i<ranges.Count; i++)
+        for(int i=0; i<objects.Count; i++)
         {
             rangeindexs.Add(-1);
         }

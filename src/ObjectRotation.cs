@@ -27,9 +27,10 @@ public class ObjectRotation : MonoBehaviour {
         roteobjs = rotationobj.GetAllChildren<BgObjEvent>(true);
         for (int i = 0; i < roteobjs.Count; i++)
         {
-            // The starting step is read from the current z angle. With rate 8 a step is 45
-            // degrees, so 90 degrees reads as step 2. Integer division truncates.
-            int rote_count = ((int)roteobjs[i].LocalRotation.eulerAngles.z) / (360/rate);
+            // The starting step is read from the current z angle, turned clockwise as the taps
+            // turn it. With rate 8 a step is 45 degrees, so 270 degrees (-90) reads as step 2.
+            // Integer division truncates.
+            int rote_count = ((360 - (int)roteobjs[i].LocalRotation.eulerAngles.z) % 360) / (360/rate);
             counts.Add(rote_count);
         }
     }

@@ -7,8 +7,8 @@ public static class SystemTime {
 
 	public static double time {
 		get {
-			var unixepoch = DateTime.Now.Ticks;
-			// Ticks count 100 ns steps, so this is seconds since year 1, local time.
+			var unixepoch = DateTime.UtcNow.Ticks;
+			// Ticks count 100 ns steps, so this is seconds since year 1, UTC.
 			var timeValue = unixepoch*(0.0000001);
 			return timeValue;
 		}

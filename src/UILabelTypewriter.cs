@@ -23,6 +23,7 @@ public class UILabelTypewriter : MonoBehaviour
 	private UnityEvent unityevent;
 
 	private bool isskip;
+	private IEnumerator playing;
 	private Collider2D coll2d;
 
 	public bool IsPlaying { get; private set; }
@@ -42,7 +43,8 @@ public class UILabelTypewriter : MonoBehaviour
 			return;
 
 		IsPlaying = true;
-		CoroutineCommon.Start(IPlay());
+		isskip = false;
+		CoroutineCommon.Start(playing = IPlay());
 	}
 
 	private IEnumerator IPlay()
@@ -113,7 +115,7 @@ public class UILabelTypewriter : MonoBehaviour
 		if (!IsPlaying)
 			return;
 
-		CoroutineCommon.Stop(IPlay());
+		CoroutineCommon.Stop(playing);
 
 		isskip = true;
 		label.text = content;

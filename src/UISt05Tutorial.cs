@@ -18,6 +18,7 @@ public class UISt05Tutorial : BodyBase, UI.IUIObject
 		IsActive = true;
 
 		//演出が表示されるまで、コリジョン停止
+		coll.enabled = false;
 		CoroutineCommon.Wait(1f, () => 
 		{
 			coll.enabled = true;

@@ -280,8 +280,7 @@ namespace EscapeSystem{
 				if(render == null){
 					render = CacheGameObject.GetComponent<Renderer>();
 				}
-				// Unlike the setter, this does not check for a missing Renderer.
-				return render.enabled;
+				return render != null && render.enabled;
 			}
 			set{ 
 				if(render == null){

@@ -505,8 +505,8 @@ namespace EscapeSystem {
 				
 				if(upobj.dimensiontype == UpObj.DimensionType.Three) {
 					// This is read again after upobj.Show(), so the joystick continues from the
-					// rotation the view has after its own show events.
-					upobjrote = nowobj.LocalRotation.eulerAngles;
+					// rotation the view has after its own show events (yaw in x, pitch in y).
+					upobjrote = new Vector3(nowobj.LocalRotation.eulerAngles.y, nowobj.LocalRotation.eulerAngles.x, 0f);
 					manager.GetUIManager.ToolBar.JoyStickActive(upobj.upobjtype == UpObj.UpObjType.Item);
 				}
 
@@ -639,7 +639,7 @@ namespace EscapeSystem {
 				}
 				
 				if(upobj.dimensiontype == UpObj.DimensionType.Three) {
-					upobjrote = nowobj.LocalRotation.eulerAngles;
+					upobjrote = new Vector3(nowobj.LocalRotation.eulerAngles.y, nowobj.LocalRotation.eulerAngles.x, 0f);
 					manager.GetUIManager.ToolBar.JoyStickActive(upobj.upobjtype == UpObj.UpObjType.Item);
 				}
 

@@ -50,8 +50,8 @@ namespace GameExtention
 		/// <param name="maxcount">Maxcount.</param>
 		public void ProgressUpdate(int count , int maxcount){
 			// Divides by maxcount-1, so the last index (count = maxcount-1) gives 100%; maxcount
-			// 5, count 2 gives 0.5. A maxcount of 1 divides by zero.
-			float value = count / (float)(maxcount - 1);
+			// 5, count 2 gives 0.5. With a maxcount of 1 the only index is the last.
+			float value = maxcount > 1 ? count / (float)(maxcount - 1) : 1f;
 			if(progresslabel != null){
 				progresslabel.text = value.ToString("0.00%");
 			}

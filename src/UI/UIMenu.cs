@@ -163,7 +163,7 @@ namespace UI
 		public void OnBack()
 		{
 			if(CameraFade.IsActive) return;
-			AudioController.Play("close");
+			MenuClose();
 			MenuBackSound();
 		}
 		public void MenuClose()

@@ -368,6 +368,8 @@ namespace UI
 					if(!manager.GetUpScreen.IsUp && !isauto){
 						IsSendButton = true;
 					}
+					// In auto mode the previous line is still shown, so the label is cleared first.
+					windowlabel.Label = string.Empty;
 
 					int strcount = 0;
 					while(strcount < textdata.text.Length){

@@ -164,6 +164,9 @@ namespace Game.Tests
 			Assert.Equal(string.Empty, label.text);
 			Assert.Equal(1, fired);
 			Assert.False(writer.GetComponent<Collider2D>().enabled);
+			writer.Play();
+			Host.RunFor(0.15f);
+			Assert.Equal("ab", label.text);
 		}
 
 		[Fact]

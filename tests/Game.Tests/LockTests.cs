@@ -230,10 +230,19 @@ namespace Game.Tests
 			Assert.Equal(new List<int> { 1, 0, 0 }, Last);
 			clock.OnSecondTap(59);
 			Host.RunFor(0.2f);
+			Assert.Equal(59, Last[2]);
+			// the minute hand creeps a tenth of a degree a second from its own angle
+			Assert.Equal(360f - 5.9f, hands[1].localRotation.eulerAngles.z, 1);
 			clock.OnSecondTap(1);
 			Host.RunFor(0.2f);
 			Assert.Equal(new List<int> { 1, 1, 0 }, Last);
-			for (int i = 0; i < 11; i++) { clock.OnHourTap(); Host.RunFor(0.2f); }
+			Assert.Equal(360f - 6f, hands[1].localRotation.eulerAngles.z, 1);
+			// the hour tap sets the full hour: the minute hand and its count go back to 0
+			clock.OnHourTap();
+			Host.RunFor(0.2f);
+			Assert.Equal(new List<int> { 2, 0, 0 }, Last);
+			Assert.Equal(0f, hands[1].localRotation.eulerAngles.z, 1);
+			for (int i = 0; i < 10; i++) { clock.OnHourTap(); Host.RunFor(0.2f); }
 			Assert.Equal(0, Last[0]);
 		}
 
@@ -311,17 +320,19 @@ namespace Game.Tests
 				Make.Fill(rotation, "rotationobj", parent.transform, "rate", 4);
 			});
 			rotation.Init(Check);
+			// 90 degrees is three clockwise steps of 90, so the next tap wraps to 0
 			rotation.OnObjTap(1);
 			Assert.False(dials[1].IsColl);
 			Host.RunFor(0.3f);
-			Assert.Equal(new List<int> { 0, 2 }, Last);
-			Assert.Equal(180f, dials[1].LocalRotation.eulerAngles.z, 1);
+			Assert.Equal(new List<int> { 0, 0 }, Last);
+			Assert.Equal(0f, dials[1].LocalRotation.eulerAngles.z, 1);
 			Assert.True(dials[1].IsColl);
 			rotation.OnObjTap(1);
 			Host.RunFor(0.3f);
 			rotation.OnObjTap(1);
 			Host.RunFor(0.3f);
-			Assert.Equal(0, Last[1]);
+			Assert.Equal(2, Last[1]);
+			Assert.Equal(180f, dials[1].LocalRotation.eulerAngles.z, 1);
 			rotation.IsAnswer = true;
 			rotation.OnObjTap(0);
 			Host.RunFor(0.3f);

@@ -11,7 +11,7 @@ namespace Game.Tests
 	{
 		List<List<int>> checks = new List<List<int>>();
 
-		/// <summary>A close-up "動物" with two animals to drag and two ranges to drop them in.</summary>
+		/// <summary>A close-up "動物" with three animals to drag and two ranges to drop them in.</summary>
 		static void View()
 		{
 			var view = StageScene.UpView("動物");
@@ -20,12 +20,15 @@ namespace Game.Tests
 			area.sprite = Host.Sprite("area", 6, 6);
 			var animals = Make.Obj("Animals", body);
 			var ranges = Make.Obj("Ranges", body);
-			for (int i = 0; i < 2; i++)
+			for (int i = 0; i < 3; i++)
 			{
-				var range = Make.Obj("range" + i, ranges.transform, -1.5f + 3 * i, 2f);
-				range.transform.localPosition = new Vector3(-1.5f + 3 * i, 2f, 0.5f);
-				range.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-0.8f, -0.8f), new Vector2(0.8f, -0.8f), new Vector2(0.8f, 0.8f), new Vector2(-0.8f, 0.8f) };
-				var animal = Make.Obj("animal" + i, animals.transform, -1.5f + 3 * i, -2f);
+				if (i < 2)
+				{
+					var range = Make.Obj("range" + i, ranges.transform, -1.5f + 3 * i, 2f);
+					range.transform.localPosition = new Vector3(-1.5f + 3 * i, 2f, 0.5f);
+					range.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-0.8f, -0.8f), new Vector2(0.8f, -0.8f), new Vector2(0.8f, 0.8f), new Vector2(-0.8f, 0.8f) };
+				}
+				var animal = Make.Obj("animal" + i, animals.transform, -1.5f + 1.5f * i, -2f);
 				Make.Box(animal, 0.8f, 0.8f);
 				Make.Add<UpObjEvent>(animal, "eventtag", "animal" + i);
 				Make.Add<TweenPosition>(animal).enabled = false;
@@ -33,7 +36,7 @@ namespace Game.Tests
 			// the animals' own events point inside the prefab, so each copy calls its own lock
 			var hit = Make.Add<ObjectRangeHit>(body.gameObject, "rangesprite", area, "objpareent", animals.transform, "rangeparent", ranges.transform);
 			var evts = animals.transform.GetAllChildren<UpObjEvent>(true);
-			for (int i = 0; i < 2; i++)
+			for (int i = 0; i < 3; i++)
 			{
 				evts[i].downevent = Make.Call(hit, "OnAnimalDown", i);
 				evts[i].moveevent = Make.Call(hit, "UpDate");
@@ -74,11 +77,15 @@ namespace Game.Tests
 			Assert.Equal("range0", a0.Parent.name);
 			Drag(a1, a0.transform.position);
 			Assert.Equal("Animals", a1.Parent.name);
+			// more animals than ranges: the third is still one of the answer's entries
+			var a2 = StageScene.upscreen.GetUpObjEvent("動物", "animal2");
+			Drag(a2, a0.transform.position + new Vector3(3f, 0, 0));
+			Assert.Equal("range1", a2.Parent.name);
 			Drag(a1, a1.transform.position + new Vector3(0, 9f, 0));
 			Assert.Equal(3f, a1.Position.y, 3);
 			Assert.Equal("Animals", a1.Parent.name);
 			hit.OnOK();
-			Assert.Equal(new List<int> { 0, -1 }, checks.Last());
+			Assert.Equal(new List<int> { 0, -1, 1 }, checks.Last());
 
 			hit.Reset();
 			Assert.True(StageScene.manager.GetBgObj.IsColl);
@@ -87,7 +94,7 @@ namespace Game.Tests
 			Assert.Equal("Animals", a0.Parent.name);
 			Assert.False(StageScene.upscreen.IsCollLock);
 			hit.OnOK();
-			Assert.Equal(new List<int> { -1, -1 }, checks.Last());
+			Assert.Equal(new List<int> { -1, -1, -1 }, checks.Last());
 		}
 	}
 }

@@ -104,6 +104,8 @@ namespace Game.Tests
 			});
 			var stick = UIScene.joystick;
 			Assert.False(stick.IsActive);
+			var turned = StageScene.upscreen.GetUpObj("立体");
+			turned.AddShowEvent(() => turned.LocalRotation = Quaternion.Euler(0, 30f, 0));
 			StageScene.upscreen.Show("立体");
 			Assert.True(stick.IsActive);
 			// Held up and right past the stick's reach: the axis is (0.71, 0.71), and only the yaw is allowed.
@@ -112,8 +114,10 @@ namespace Game.Tests
 			Host.Step();
 			stick.JoyStickUp();
 			Host.Step();
+			Assert.Equal(Vector2.zero, stick.Axis);
+			// the drag goes on from the yaw the view's show event gave it
 			var euler = StageScene.upscreen.GetUpObj("立体").LocalRotation.eulerAngles;
-			Assert.Equal(6f * 0.7071f, euler.y, 2);
+			Assert.Equal(30f + 6f * 0.7071f, euler.y, 2);
 			Assert.Equal(0f, euler.x, 2);
 			StageScene.upscreen.Show("景色");
 			Assert.False(stick.IsActive);
@@ -195,6 +199,8 @@ namespace Game.Tests
 			Player.TapBg(b);
 			Assert.Equal(1, StageScene.input.GetComponent<ObjectPool>().transform.childCount);
 			Assert.True(effect.gameObject.activeSelf);
+			Assert.True(a.IsRender);
+			Assert.False(Make.Obj("NoRenderer").AddComponent<BgObjEvent>().IsRender);
 		}
 
 		[Fact]

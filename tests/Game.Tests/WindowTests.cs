@@ -17,6 +17,7 @@ namespace Game.Tests
 			typed = Dialogue.Add(UIScene.Text, "test", "速度", "あいう", "えお");
 			typed.dataobjs[0].sendspeed = 0.1f;
 			three = Dialogue.Add(UIScene.Text, "test", "三行", "一", "二", "三");
+			foreach (var line in Dialogue.Add(UIScene.Text, "test", "自動", "あい", "う").dataobjs) line.sendspeed = 0.1f;
 		}
 
 		static UITextWindow Window { get { return UIScene.textwindow; } }
@@ -71,6 +72,11 @@ namespace Game.Tests
 			Assert.True(Window.IsActive);
 			Assert.False(Window.IsSendButton);
 			Window.OnClose();
+			// a typed line starts on an empty label
+			StageScene.manager.TextWindowShow(true, "test", "自動");
+			Host.RunFor(1f);
+			Assert.Equal("う", UIScene.linelabel.text);
+			Window.OnClose();
 			float shown = 0, ended = 0;
 			three.dataobjs[0].start.action = () => shown = Time.time;
 			three.dataobjs[0].end.action = () => ended = Time.time;
@@ -111,7 +117,7 @@ namespace Game.Tests
 			Assert.False(UIScene.bottombar.IsActive);
 			Assert.True(StageScene.manager.GetBgObj.IsColl);
 			Assert.Equal(new[] { "rectangle:レクタングル", "webview:上段自社", "webview:下段自社" }, AdManager.Instance.shown.ToArray());
-			menu.MenuClose();
+			Assert.True(Player.Press(menu.GetButton.back, menu.OnBack));
 			Assert.False(menu.IsActive || StageScene.manager.GetBgObj.IsColl);
 			Assert.True(UIScene.bottombar.IsActive);
 			Assert.Equal(new[] { "banner:上段バナー", "banner:下段バナー" }, AdManager.Instance.shown.ToArray());
