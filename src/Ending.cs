@@ -43,7 +43,7 @@ public class Ending : MonoBehaviour
     this.enquete.body.Init();
     this.enquete.CollActive(false);
     this.toolbar.Init();
-    this.textwindow.Init((BaseGameManager) null);
+    this.textwindow.Init(null);
     // The setup and the start of playback read "EDタイプ" separately; the value has to stay unchanged
     // between them or the shown objects and the script will not match.
     if (PlayerPrefs.GetInt("EDタイプ") == 1)
@@ -68,7 +68,7 @@ public class Ending : MonoBehaviour
       this.trueed.body.SetActive(true);
     }
     // Playback waits until the camera fade is fully finished.
-    yield return (object) this.StartCoroutine(this.IFadeEnd());
+    yield return this.StartCoroutine(this.IFadeEnd());
     if (PlayerPrefs.GetInt("EDタイプ") == 1)
       this.Bad();
     else if (PlayerPrefs.GetInt("EDタイプ") == 2)
@@ -85,27 +85,27 @@ public class Ending : MonoBehaviour
   {
     CameraFade.IsFadeLock = false;
     while (CameraFade.IsActive)
-      yield return (object) null;
+      yield return null;
   }
 
   private IEnumerator IFlash(float interval)
   {
-    yield return (object) this.IFlash(interval, 0.0f, Color.white, (System.Action) null, (System.Action) null);
+    yield return this.IFlash(interval, 0.0f, Color.white, null, null);
   }
 
   private IEnumerator IFlash(float interval, float wait)
   {
-    yield return (object) this.IFlash(interval, wait, Color.white, (System.Action) null, (System.Action) null);
+    yield return this.IFlash(interval, wait, Color.white, null, null);
   }
 
   private IEnumerator IFlash(float interval, float wait, System.Action callback)
   {
-    yield return (object) this.IFlash(interval, wait, Color.white, callback, (System.Action) null);
+    yield return this.IFlash(interval, wait, Color.white, callback, null);
   }
 
   private IEnumerator IFlash(float interval, float wait, Color color, System.Action callback)
   {
-    yield return (object) this.IFlash(interval, wait, color, callback, (System.Action) null);
+    yield return this.IFlash(interval, wait, color, callback, null);
   }
 
   /// <summary>
@@ -117,12 +117,12 @@ public class Ending : MonoBehaviour
   {
     this.textwindow.IsSendButtonColl = false;
     CameraFade.IsLoadingTextShow = false;
-    yield return (object) CameraFade.Trans(interval, wait, color, (System.Action) (() =>
+    yield return CameraFade.Trans(interval, wait, color, () =>
     {
       if (callback == null)
         return;
       callback();
-    }));
+    });
     if (finish != null)
       finish();
     this.textwindow.IsSendButtonColl = true;
@@ -139,24 +139,24 @@ public class Ending : MonoBehaviour
     // moves the effects onto other lines.
     TextDataAsset.TextData data = this.textwindow.GetData.GetTextData("Bad", "バッドエンド");
     // The coroutine object is created here but only runs when the text window reaches that line.
-    data.dataobjs[2].start.ienumerator = this.IFlash(0.1f, 0.0f, (System.Action) (() => this.blood.enabled = true));
-    data.dataobjs[4].start.action = new System.Action(this.CommonSpriteDisable);
-    data.dataobjs[20].start.action = (System.Action) (() => this.baded.kaho.SetActive(true));
-    data.dataobjs[21].start.action = (System.Action) (() =>
+    data.dataobjs[2].start.ienumerator = this.IFlash(0.1f, 0.0f, () => this.blood.enabled = true);
+    data.dataobjs[4].start.action = this.CommonSpriteDisable;
+    data.dataobjs[20].start.action = () => this.baded.kaho.SetActive(true);
+    data.dataobjs[21].start.action = () =>
     {
       this.baded.eyes[0].enabled = false;
       this.baded.eyes[1].enabled = true;
-    });
+    };
     // After the last line there is a 2-second pause, then a 1-second fade that swaps the character
     // for the result panel while the screen is covered.
-    yield return (object) this.textwindow.OnGameOutShow("Bad", "バッドエンド");
-    yield return (object) CoroutineCommon.Wait(2f);
+    yield return this.textwindow.OnGameOutShow("Bad", "バッドエンド");
+    yield return CoroutineCommon.Wait(2f);
     CameraFade.IsLoadingTextShow = false;
-    yield return (object) CameraFade.Trans(1f, 1f, (System.Action) (() =>
+    yield return CameraFade.Trans(1f, 1f, () =>
     {
       this.baded.kaho.SetActive(false);
       this.baded.result.SetActive(true);
-    }));
+    });
     this.uicommonbg.PlayForward();
   }
 
@@ -169,23 +169,23 @@ public class Ending : MonoBehaviour
   {
     // Indices refer to lines in the "ノーマルエンド" data and must follow any edit to it.
     TextDataAsset.TextData data = this.textwindow.GetData.GetTextData("Normal", "ノーマルエンド");
-    data.dataobjs[3].start.ienumerator = this.IFlash(0.1f, 0.0f, (System.Action) (() => this.blood.enabled = true));
-    data.dataobjs[4].start.action = new System.Action(this.CommonSpriteDisable);
-    data.dataobjs[7].start.action = (System.Action) (() => this.normaled.riko.enabled = true);
-    data.dataobjs[12].start.ienumerator = this.IFlash(0.1f, 1f, (System.Action) (() =>
+    data.dataobjs[3].start.ienumerator = this.IFlash(0.1f, 0.0f, () => this.blood.enabled = true);
+    data.dataobjs[4].start.action = this.CommonSpriteDisable;
+    data.dataobjs[7].start.action = () => this.normaled.riko.enabled = true;
+    data.dataobjs[12].start.ienumerator = this.IFlash(0.1f, 1f, () =>
     {
       this.normaled.riko.enabled = false;
       this.normaled.rei.enabled = true;
-    }));
+    });
     // The window is hidden after line 12 so the black flash on line 13 plays over an empty screen.
-    data.dataobjs[12].end.action = (System.Action) (() => this.textwindow.IsWindow = false);
-    data.dataobjs[13].end.ienumerator = this.IFlash(1f, 1f, Color.black, (System.Action) (() =>
+    data.dataobjs[12].end.action = () => this.textwindow.IsWindow = false;
+    data.dataobjs[13].end.ienumerator = this.IFlash(1f, 1f, Color.black, () =>
     {
       this.normaled.rei.enabled = false;
       this.normaled.result.SetActive(true);
       this.textwindow.IsWindow = false;
-    }));
-    yield return (object) this.textwindow.OnGameOutShow("Normal", "ノーマルエンド");
+    });
+    yield return this.textwindow.OnGameOutShow("Normal", "ノーマルエンド");
     this.uicommonbg.PlayForward();
   }
 
@@ -198,11 +198,11 @@ public class Ending : MonoBehaviour
   {
     float starttime = Time.realtimeSinceStartup;
     float diff = Time.realtimeSinceStartup - starttime;
-    while ((double) diff <= (double) interval)
+    while (diff <= interval)
     {
       float alpha = Mathf.Lerp(1f, 0.0f, diff / interval);
       sprite.SetColor(alpha);
-      yield return (object) null;
+      yield return null;
       diff = Time.realtimeSinceStartup - starttime;
     }
     sprite.SetColor(0.0f);
@@ -221,37 +221,37 @@ public class Ending : MonoBehaviour
   private IEnumerator ITrueStart()
   {
     TextDataAsset.TextData data = this.textwindow.GetData.GetTextData("True", "トゥルーエンド1");
-    data.dataobjs[3].start.ienumerator = this.IFlash(0.1f, 0.0f, (System.Action) (() => this.blood.enabled = true));
-    data.dataobjs[4].start.action = (System.Action) (() =>
+    data.dataobjs[3].start.ienumerator = this.IFlash(0.1f, 0.0f, () => this.blood.enabled = true);
+    data.dataobjs[4].start.action = () =>
     {
       this.CommonSpriteDisable();
       this.trueed.riko.enabled = true;
-    });
-    data.dataobjs[6].end.action = (System.Action) (() =>
+    };
+    data.dataobjs[6].end.action = () =>
     {
       this.trueed.riko.enabled = false;
       this.trueed.rei.enabled = true;
-    });
+    };
     // The window is hidden in the middle of the flash, before block 2 starts the animations.
-    data.dataobjs[7].end.ienumerator = this.IFlash(1f, 1f, Color.white, (System.Action) (() => this.textwindow.IsWindow = false));
-    yield return (object) this.textwindow.OnGameOutShow("True", "トゥルーエンド1");
+    data.dataobjs[7].end.ienumerator = this.IFlash(1f, 1f, Color.white, () => this.textwindow.IsWindow = false);
+    yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド1");
     data = this.textwindow.GetData.GetTextData("True", "トゥルーエンド2");
     // ITruePlay is only created here, so istureanima is set when the line is reached and not now.
-    data.dataobjs[1].end.ienumerator = this.ITruePlay(0, (System.Action) (() => this.trueed.rei.enabled = false));
-    data.dataobjs[9].end.ienumerator = this.ITruePlay(1, new System.Action(this.TrueAnimaDisable));
-    yield return (object) this.textwindow.OnGameOutShow("True", "トゥルーエンド2");
+    data.dataobjs[1].end.ienumerator = this.ITruePlay(0, () => this.trueed.rei.enabled = false);
+    data.dataobjs[9].end.ienumerator = this.ITruePlay(1, this.TrueAnimaDisable);
+    yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド2");
     data = this.textwindow.GetData.GetTextData("True", "トゥルーエンド3");
-    data.dataobjs[3].end.ienumerator = this.ITruePlay(2, new System.Action(this.TrueAnimaDisable));
-    yield return (object) this.textwindow.OnGameOutShow("True", "トゥルーエンド3");
-    yield return (object) CoroutineCommon.Wait(2f);
+    data.dataobjs[3].end.ienumerator = this.ITruePlay(2, this.TrueAnimaDisable);
+    yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド3");
+    yield return CoroutineCommon.Wait(2f);
     CameraFade.IsLoadingTextShow = false;
-    yield return (object) CameraFade.Trans(1f, 0.25f, Color.white, (System.Action) (() =>
+    yield return CameraFade.Trans(1f, 0.25f, Color.white, () =>
     {
       this.TrueAnimaDisable();
       this.trueed.result.SetActive(true);
-    }));
-    yield return (object) this.textwindow.OnGameOutShow("True", "トゥルーエンド4");
-    yield return (object) CoroutineCommon.Wait(1f);
+    });
+    yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド4");
+    yield return CoroutineCommon.Wait(1f);
     this.uicommonbg.PlayForward();
   }
 
@@ -287,17 +287,17 @@ public class Ending : MonoBehaviour
 
   private IEnumerator ITruePlay(int index)
   {
-    yield return (object) this.ITruePlay(index, (string) null, (System.Action) null);
+    yield return this.ITruePlay(index, null, null);
   }
 
   private IEnumerator ITruePlay(int index, System.Action start)
   {
-    yield return (object) this.ITruePlay(index, (string) null, start);
+    yield return this.ITruePlay(index, null, start);
   }
 
   private IEnumerator ITruePlay(int index, string animaname)
   {
-    yield return (object) this.ITruePlay(index, animaname, (System.Action) null);
+    yield return this.ITruePlay(index, animaname, null);
   }
 
   /// <summary>
@@ -310,7 +310,7 @@ public class Ending : MonoBehaviour
       start();
     this.TrueAnima(index, animaname);
     while (this.istureanima)
-      yield return (object) null;
+      yield return null;
   }
 
   private void CommonSpriteDisable()
@@ -351,10 +351,10 @@ public class Ending : MonoBehaviour
   /// </summary>
   private IEnumerator ITypewriterFinish()
   {
-    yield return (object) CoroutineCommon.Wait(2f);
+    yield return CoroutineCommon.Wait(2f);
     if (PlayerPrefs.GetInt("EDタイプ") == 2)
     {
-      yield return (object) this.normaled.effect.IFadeout(0.5f);
+      yield return this.normaled.effect.IFadeout(0.5f);
       if (PlayerPrefs.GetInt("アンケート", 0) == 1)
         this.normaled.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
       else
@@ -364,7 +364,7 @@ public class Ending : MonoBehaviour
     {
       if (PlayerPrefs.GetInt("EDタイプ") != 3)
         yield break;
-      yield return (object) this.trueed.effect.IFadeout(0.5f);
+      yield return this.trueed.effect.IFadeout(0.5f);
       if (PlayerPrefs.GetInt("アンケート", 0) == 1)
         this.trueed.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
       else
@@ -379,7 +379,7 @@ public class Ending : MonoBehaviour
   {
     if (CameraFade.IsActive)
       return;
-    this.StartCoroutine(this.IOnButton("Home", (IEnumerator) null));
+    this.StartCoroutine(this.IOnButton("Home", null));
   }
 
   private IEnumerator IOnButton(string scenename, IEnumerator ienumerator = null)
@@ -387,9 +387,9 @@ public class Ending : MonoBehaviour
     AudioObject audio = AudioController.Play("btn");
     // Waits for the button sound to finish, or 0.2 s when no sound object comes back, before
     // leaving the scene.
-    yield return (object) new WaitForSeconds((UnityEngine.Object) audio == (UnityEngine.Object) null ? 0.2f : audio.clipLength);
+    yield return new WaitForSeconds(audio == null ? 0.2f : audio.clipLength);
     CameraFade.IsFadeLock = true;
-    yield return (object) CameraFade.Trans(0.5f, scenename);
+    yield return CameraFade.Trans(0.5f, scenename);
   }
 
   /// <summary>
@@ -406,7 +406,7 @@ public class Ending : MonoBehaviour
   /// </summary>
   public void OnFirstYes()
   {
-    if ((UnityEngine.Object) SingletonMonoBehaviour<AudioController>.Instance != (UnityEngine.Object) null)
+    if (SingletonMonoBehaviour<AudioController>.Instance != null)
       AudioController.Play("btn");
     this.enquete.contents[0].SetActive(false);
     this.enquete.contents[1].SetActive(true);
@@ -414,7 +414,7 @@ public class Ending : MonoBehaviour
 
   public void OnFirstNo()
   {
-    if ((UnityEngine.Object) SingletonMonoBehaviour<AudioController>.Instance != (UnityEngine.Object) null)
+    if (SingletonMonoBehaviour<AudioController>.Instance != null)
       AudioController.Play("btn");
     this.enquete.contents[0].SetActive(false);
     this.enquete.contents[2].SetActive(true);
@@ -426,7 +426,7 @@ public class Ending : MonoBehaviour
   /// </summary>
   public void OnReviewYes()
   {
-    if ((UnityEngine.Object) SingletonMonoBehaviour<AudioController>.Instance != (UnityEngine.Object) null)
+    if (SingletonMonoBehaviour<AudioController>.Instance != null)
       AudioController.Play("btn");
     Application.OpenURL(PlayerPrefs.GetString("reviewurl"));
     this.OnReviewNo();
@@ -434,7 +434,7 @@ public class Ending : MonoBehaviour
 
   public void OnReviewNo()
   {
-    if ((UnityEngine.Object) SingletonMonoBehaviour<AudioController>.Instance != (UnityEngine.Object) null)
+    if (SingletonMonoBehaviour<AudioController>.Instance != null)
       AudioController.Play("btn");
     this.enquete.contents[1].SetActive(false);
     this.enquete.contents[3].SetActive(true);
@@ -442,20 +442,20 @@ public class Ending : MonoBehaviour
 
   public void OnMailYes()
   {
-    if ((UnityEngine.Object) SingletonMonoBehaviour<AudioController>.Instance != (UnityEngine.Object) null)
+    if (SingletonMonoBehaviour<AudioController>.Instance != null)
       AudioController.Play("btn");
     string to = "support@mail.example";
-    string subject = PublicMethod.StringBuild(new object[6]{(object) "android", (object) " ", (object) "1.0.0", (object) " ", (object) "ひとよざくら", (object) "：不具合報告"});
+    string subject = PublicMethod.StringBuild("android", " ", "1.0.0", " ", "ひとよざくら", "：不具合報告");
     // Only the subject is escaped; the mailto prefix and address are added unescaped around it.
-    string escaped = PublicMethod.StringBuild(new object[1]{(object) PublicMethod.MyEscapeURL(subject)});
-    string url = PublicMethod.StringBuild(new object[4]{(object) "mailto:", (object) to, (object) "?subject=", (object) escaped});
+    string escaped = PublicMethod.StringBuild(PublicMethod.MyEscapeURL(subject));
+    string url = PublicMethod.StringBuild("mailto:", to, "?subject=", escaped);
     Application.OpenURL(url);
     this.OnMailNo();
   }
 
   public void OnMailNo()
   {
-    if ((UnityEngine.Object) SingletonMonoBehaviour<AudioController>.Instance != (UnityEngine.Object) null)
+    if (SingletonMonoBehaviour<AudioController>.Instance != null)
       AudioController.Play("btn");
     this.enquete.contents[2].SetActive(false);
     this.enquete.contents[3].SetActive(true);
@@ -467,7 +467,7 @@ public class Ending : MonoBehaviour
   /// </summary>
   public void OnDialogClose()
   {
-    if ((UnityEngine.Object) SingletonMonoBehaviour<AudioController>.Instance != (UnityEngine.Object) null)
+    if (SingletonMonoBehaviour<AudioController>.Instance != null)
       AudioController.Play("btn");
     PlayerPrefs.SetInt("アンケート", 1);
     this.enquete.contents[3].SetActive(false);

@@ -25,14 +25,14 @@ public class Result : MonoBehaviour
   private IEnumerator Start()
   {
     this.toolbar.Init();
-    this.textwindow.Init((BaseGameManager) null);
+    this.textwindow.Init(null);
     CameraFade.IsFadeLock = false;
     while (CameraFade.IsActive)
-      yield return (object) null;
-    yield return (object) CoroutineCommon.Wait(1f);
-    yield return (object) this.textwindow.OnEventShow("ed", "エンディング");
-    yield return (object) CoroutineCommon.Wait(1f);
-    yield return (object) CameraFade.Trans(2f, 0.5f);
+      yield return null;
+    yield return CoroutineCommon.Wait(1f);
+    yield return this.textwindow.OnEventShow("ed", "エンディング");
+    yield return CoroutineCommon.Wait(1f);
+    yield return CameraFade.Trans(2f, 0.5f);
     this.clearlogo.PlayForward();
   }
 
@@ -49,7 +49,7 @@ public class Result : MonoBehaviour
   public void OnReview()
   {
     this.OnClearGUI();
-    if ((UnityEngine.Object) SingletonMonoBehaviour<AudioController>.Instance != (UnityEngine.Object) null)
+    if (SingletonMonoBehaviour<AudioController>.Instance != null)
       AudioController.Play("item_up");
     PlayerPrefs.SetInt("レビュー", 1);
     AdInterstitial.IsExclusion = true;
@@ -68,7 +68,7 @@ public class Result : MonoBehaviour
     if (CameraFade.IsActive || this.istap)
       return;
     this.istap = true;
-    this.StartCoroutine(this.OnButton("Home", (IEnumerator) null));
+    this.StartCoroutine(this.OnButton("Home", null));
   }
 
   public void OnSelect()
@@ -76,7 +76,7 @@ public class Result : MonoBehaviour
     if (CameraFade.IsActive || this.istap)
       return;
     this.istap = true;
-    this.StartCoroutine(this.OnButton("Select", (IEnumerator) null));
+    this.StartCoroutine(this.OnButton("Select", null));
   }
 
   public void OnMail()
@@ -84,9 +84,9 @@ public class Result : MonoBehaviour
     this.OnClearGUI();
     AudioController.Play("item_up");
     string to = "support@mail.example";
-    string subject = PublicMethod.StringBuild(new object[6]{(object) "android", (object) " ", (object) "1.0.0", (object) " ", (object) "ひとよざくら", (object) "：不具合報告"});
-    string escaped = PublicMethod.StringBuild(new object[1]{(object) PublicMethod.MyEscapeURL(subject)});
-    string url = PublicMethod.StringBuild(new object[4]{(object) "mailto:", (object) to, (object) "?subject=", (object) escaped});
+    string subject = PublicMethod.StringBuild("android", " ", "1.0.0", " ", "ひとよざくら", "：不具合報告");
+    string escaped = PublicMethod.StringBuild(PublicMethod.MyEscapeURL(subject));
+    string url = PublicMethod.StringBuild("mailto:", to, "?subject=", escaped);
     Application.OpenURL(url);
   }
 
@@ -94,8 +94,8 @@ public class Result : MonoBehaviour
   {
     AudioObject audio = AudioController.Play("item_up");
     // Unlike in Ending, a missing sound object means no wait at all.
-    yield return (object) new WaitForSeconds((UnityEngine.Object) audio != (UnityEngine.Object) null ? audio.clipLength : 0.0f);
+    yield return new WaitForSeconds(audio != null ? audio.clipLength : 0.0f);
     CameraFade.IsFadeLock = true;
-    yield return (object) CameraFade.Trans(0.5f, scenename);
+    yield return CameraFade.Trans(0.5f, scenename);
   }
 }

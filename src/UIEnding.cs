@@ -42,7 +42,7 @@ public class UIEnding : MonoBehaviour
 
   public void EventStart()
   {
-    this.buttons.ForEach((Action<Collider2D>) (button => button.enabled = false));
+    this.buttons.ForEach(button => button.enabled = false);
     this.question.SetOnFinished(new EventDelegate.Callback(this.QuestionTweenFinish));
     for (int index = 0; index < this.pages.Count; ++index)
       this.pages[index].SetOnFinished(new EventDelegate.Callback(this.PageTweenFinish));
@@ -57,7 +57,7 @@ public class UIEnding : MonoBehaviour
     // branch and starts the background.
     if (this.pagecount > this.pages.Count - 1)
     {
-      CoroutineCommon.Wait(1f, (System.Action) (() => this.bg.PlayForward()));
+      CoroutineCommon.Wait(1f, () => this.bg.PlayForward());
     }
     else
     {
@@ -84,7 +84,7 @@ public class UIEnding : MonoBehaviour
 
   public void BgTweenFinish()
   {
-    CoroutineCommon.Wait(3f, (System.Action) (() => this.question.PlayForward()));
+    CoroutineCommon.Wait(3f, () => this.question.PlayForward());
   }
 
   /// <summary>
@@ -111,13 +111,13 @@ public class UIEnding : MonoBehaviour
   /// </summary>
   private IEnumerator IButtonCollActive()
   {
-    yield return (object) null;
-    this.buttons.ForEach((Action<Collider2D>) (button => button.enabled = true));
+    yield return null;
+    this.buttons.ForEach(button => button.enabled = true);
   }
 
   public void OnReview()
   {
-    this.buttons.ForEach((Action<Collider2D>) (button => button.enabled = false));
+    this.buttons.ForEach(button => button.enabled = false);
     Application.OpenURL(PlayerPrefs.GetString("reviewurl"));
     this.Question2No();
   }
@@ -129,7 +129,7 @@ public class UIEnding : MonoBehaviour
 
   public void OnQuestion1Yes()
   {
-    this.buttons.ForEach((Action<Collider2D>) (button => button.enabled = false));
+    this.buttons.ForEach(button => button.enabled = false);
     this.questions[0].SetActive(false);
     this.questions[1].SetActive(true);
     this.StartCoroutine(this.IButtonCollActive());
@@ -137,7 +137,7 @@ public class UIEnding : MonoBehaviour
 
   public void OnQuestion1No()
   {
-    this.buttons.ForEach((Action<Collider2D>) (button => button.enabled = false));
+    this.buttons.ForEach(button => button.enabled = false);
     this.questions[0].SetActive(false);
     this.questions[2].SetActive(true);
     this.StartCoroutine(this.IButtonCollActive());
@@ -145,7 +145,7 @@ public class UIEnding : MonoBehaviour
 
   public void Question2No()
   {
-    this.buttons.ForEach((Action<Collider2D>) (button => button.enabled = false));
+    this.buttons.ForEach(button => button.enabled = false);
     this.questions[1].SetActive(false);
     this.questions[2].SetActive(false);
     this.questions[3].SetActive(true);
@@ -160,7 +160,7 @@ public class UIEnding : MonoBehaviour
 
   public void OnTitle()
   {
-    this.buttons.ForEach((Action<Collider2D>) (button => button.enabled = false));
+    this.buttons.ForEach(button => button.enabled = false);
     CameraFade.IsFadeLock = true;
     CameraFade.Trans(1f, "Home", 0.1f);
   }

@@ -16,7 +16,7 @@ public class UILabelCopy : MonoBehaviour
   private void Update()
   {
     // Does nothing while either label is unassigned or the texts already match.
-    if (!((UnityEngine.Object) this.label != (UnityEngine.Object) null) || !((UnityEngine.Object) this.copybase != (UnityEngine.Object) null) || !(this.label.text != this.copybase.text))
+    if (this.label == null || this.copybase == null || this.label.text == this.copybase.text)
       return;
     this.label.text = this.copybase.text;
     if (!this.runonce)

@@ -45,7 +45,7 @@ public class UIOpening : MonoBehaviour
 
   private IEnumerator ISkipButton()
   {
-    yield return (object) new WaitForSeconds(2f);
+    yield return new WaitForSeconds(2f);
     this.skipbutton.SetActive(true);
   }
 
@@ -92,6 +92,6 @@ public class UIOpening : MonoBehaviour
   private IEnumerator IGameMove()
   {
     CameraFade.IsFadeLock = true;
-    yield return (object) CameraFade.Trans(1f, "Stage01", 0.1f);
+    yield return CameraFade.Trans(1f, "Stage01", 0.1f);
   }
 }
