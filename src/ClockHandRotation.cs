@@ -57,9 +57,9 @@ public class ClockHandRotation : MonoBehaviour {
             return;
 
         isrotation = true;
-        int index = pushcounts[1] + addmin;
+        int minute = pushcounts[1] + addmin;
         // Minutes wrap at 60, so 59 + 1 gives 0.
-        pushcounts[1] = (index >= 60) ? index - 60 : index;
+        pushcounts[1] = (minute >= 60) ? minute - 60 : minute;
         mincount += addmin;
         if (AudioController.Instance != null)
             AudioController.Play("btn");
@@ -72,8 +72,8 @@ public class ClockHandRotation : MonoBehaviour {
             return;
 
         isrotation = true;
-        int index = pushcounts[2] + addsecond;
-        pushcounts[2] = (index >= 60) ? index - 60 : index;
+        int second = pushcounts[2] + addsecond;
+        pushcounts[2] = (second >= 60) ? second - 60 : second;
         if (AudioController.Instance != null)
             AudioController.Play("btn");
 

@@ -130,12 +130,12 @@ public class InputEventTrigger : MonoBehaviour
             break;
         }
 
-        var hiteobj = Physics2D.OverlapPoint(UITapPoint);
-        if (hiteobj != null)
+        var hitobj = Physics2D.OverlapPoint(UITapPoint);
+        if (hitobj != null)
         {
             // Counts as a UI hit only when the collider under the point is on the layer named
             // "UI".
-            return LayerMask.LayerToName(hiteobj.gameObject.layer) == "UI";
+            return LayerMask.LayerToName(hitobj.gameObject.layer) == "UI";
         }
         return false;
     }
@@ -211,10 +211,10 @@ public class InputEventTrigger : MonoBehaviour
             // collider whose object is used. A zero-length downward ray from inside a collider
             // hits that collider first.
             var hit = Physics2D.Raycast(point, -Vector2.up, float.PositiveInfinity);
-            var layer = hit.collider.gameObject;
+            var hitobj = hit.collider.gameObject;
             // Bit test of the object's layer against the mask; for example layer 8 gives 1 << 8 =
             // 256.
-            if (hitedlayer.value.HasFlag(1 << layer.layer))
+            if (hitedlayer.value.HasFlag(1 << hitobj.layer))
             {
                 if (Input.GetMouseButtonDown(0))
                 {
@@ -248,14 +248,14 @@ public class InputEventTrigger : MonoBehaviour
     {
         RaycastHit hit;
 
-        var camera = upcamera.ScreenPointToRay(point);
+        var ray = upcamera.ScreenPointToRay(point);
 
-        var check = Physics.Raycast(camera, out hit, float.PositiveInfinity);
+        var ishit = Physics.Raycast(ray, out hit, float.PositiveInfinity);
 
-        if (check)
+        if (ishit)
         {
-            var layer = hit.transform.gameObject;
-            if (upobjlayers.value.HasFlag(1 << layer.layer))
+            var hitobj = hit.transform.gameObject;
+            if (upobjlayers.value.HasFlag(1 << hitobj.layer))
             {
                 if (Input.GetMouseButtonDown(0))
                 {
@@ -296,9 +296,9 @@ public class InputEventTrigger : MonoBehaviour
         {
             var hit = Physics2D.Raycast(point, -Vector2.up, float.PositiveInfinity);
 
-		    var layer = hit.collider.gameObject;
+		    var hitobj = hit.collider.gameObject;
 		    // A hit outside the allowed layers counts as leaving the object and ends any drag.
-		    if(hitedlayer.value.HasFlag(1 << layer.layer)) 
+		    if(hitedlayer.value.HasFlag(1 << hitobj.layer)) 
 		    {
 			    if(touch.phase == TouchPhase.Began)
 			    {
@@ -336,14 +336,14 @@ public class InputEventTrigger : MonoBehaviour
 	{
         RaycastHit hit;
         var point = touch.position;
-        var camera = upcamera.ScreenPointToRay(point);
+        var ray = upcamera.ScreenPointToRay(point);
 		// The room in 3D mode is hit-tested with a physics ray from the up camera through the
 		// touch position.
-		var rayChackResult = Physics.Raycast(camera, out hit, float.PositiveInfinity);
-        if (rayChackResult)
+		var ishit = Physics.Raycast(ray, out hit, float.PositiveInfinity);
+        if (ishit)
 		{
-			var layer = hit.transform.gameObject;
-			if (upobjlayers.value.HasFlag(1 << layer.layer))
+			var hitobj = hit.transform.gameObject;
+			if (upobjlayers.value.HasFlag(1 << hitobj.layer))
 			{
 				if(touch.phase == TouchPhase.Began)
 				{

@@ -16,15 +16,15 @@ public class PrisonEffect : MonoBehaviour
 
    public void Init()
    {
-      // The scene ID is formatted as two digits, e.g. 7 becomes "07", so up is 7 and down is 0.
-      string nows = SceneMerge.GetActiveSceneID().ToString("d2");
-      int up = 0;
-      int down = 0;
-      int.TryParse(nows[1].ToString(), out up);
-      int.TryParse(nows[0].ToString(), out down);
+      // The scene ID is formatted as two digits, e.g. 7 becomes "07", so ones is 7 and tens is 0.
+      string digits = SceneMerge.GetActiveSceneID().ToString("d2");
+      int ones = 0;
+      int tens = 0;
+      int.TryParse(digits[1].ToString(), out ones);
+      int.TryParse(digits[0].ToString(), out tens);
       // numbers needs sprites for 0 to 9, and stageid[0] shows the ones digit.
-      stageid[0].sprite = numbers[up];
-      stageid[1].sprite = numbers[down];
+      stageid[0].sprite = numbers[ones];
+      stageid[1].sprite = numbers[tens];
    }
 
    public Coroutine AnimaEffect()

@@ -238,10 +238,10 @@ public class Stage06 : BaseGameManager
 	{
 		// The net is made from either direction: stick and basket shown while holding vine, or the
 		// reverse.
-		var flag1 = Session.GetBool("ツタ", false) && GetUpScreen.GetUpScreenName == "棒とカゴ";
-		var flag2 = Session.GetBool("棒とカゴ", false) && GetUpScreen.GetUpScreenName == "ツタ";
+		var tsutatobou = Session.GetBool("ツタ", false) && GetUpScreen.GetUpScreenName == "棒とカゴ";
+		var boutotsuta = Session.GetBool("棒とカゴ", false) && GetUpScreen.GetUpScreenName == "ツタ";
 
-		if (flag1 || flag2)
+		if (tsutatobou || boutotsuta)
 		{
 			GetItem.ItemUsed(new string[] { "棒とカゴ", "ツタ" });
 			GetItem.ItemGet("item(mushiami)", "虫網", true);

@@ -7,10 +7,9 @@ public static class SystemTime {
 
 	public static double time {
 		get {
-			var unixepoch = DateTime.UtcNow.Ticks;
+			var ticks = DateTime.UtcNow.Ticks;
 			// Ticks count 100 ns steps, so this is seconds since year 1, UTC.
-			var timeValue = unixepoch*(0.0000001);
-			return timeValue;
+			return ticks*(0.0000001);
 		}
 	}
 

@@ -172,12 +172,12 @@ namespace EscapeSystem{
 		}
 
 		private void AddList(Transform obj){
-			var name = obj.GetComponent<BgObjEvent> ();
+			var objevent = obj.GetComponent<BgObjEvent> ();
 			// Children without BgObjEvent are skipped, and the duplicate check stops Init running
 			// twice on the same event.
-			if (name != null && !list.Contains (name)) {
-				name.Init();
-				list.Add (name);
+			if (objevent != null && !list.Contains (objevent)) {
+				objevent.Init();
+				list.Add (objevent);
 			}
 		}
 	}

@@ -71,7 +71,7 @@ namespace UI
         private Sakura sakura;
         private bool isdlfinish;
         private int stageindex;
-        private bool isslstart;
+        private bool isdlstart;
 
 
         public bool IsActive
@@ -96,17 +96,17 @@ namespace UI
         }
 
         /// <summary>
-        /// isslstart keeps a second call from starting another download while one is running; calls
+        /// isdlstart keeps a second call from starting another download while one is running; calls
         /// during a download just yield once.
         /// </summary>
         private IEnumerator IDataDL()
         {
-            if(!isslstart)
+            if(!isdlstart)
             {
-                isslstart = true;
+                isdlstart = true;
 
                 yield return hintdl.Init(paths);
-                isslstart = false;
+                isdlstart = false;
                 isdlfinish = true;
 
 
@@ -130,11 +130,11 @@ namespace UI
             }
 
             AudioController.Play("item_up");
-            var temp = SceneMerge.GetActiveSceneID("answer_", "d2");
+            var answertag = SceneMerge.GetActiveSceneID("answer_", "d2");
             // An answer already unlocked in this session is shown directly without another video.
-            if (Session.GetBool(temp))
+            if (Session.GetBool(answertag))
             {
-                sakura.answertag = temp;
+                sakura.answertag = answertag;
                 AnswerShow();
             }
             else
@@ -151,10 +151,10 @@ namespace UI
             }
 
             AudioController.Play("item_up");
-            var temp = SceneMerge.GetActiveSceneID("answer_", "d2");
-            if (Session.GetBool(temp))
+            var answertag = SceneMerge.GetActiveSceneID("answer_", "d2");
+            if (Session.GetBool(answertag))
             {
-                sakura.answertag = temp;
+                sakura.answertag = answertag;
                 AnswerShow();
             }
             else
@@ -168,7 +168,7 @@ namespace UI
                 else
                 {
                     sakura.iserr = false;
-                    sakura.answertag = temp;
+                    sakura.answertag = answertag;
                 }
                 sakura.IsDialogActive = true;
                 sakura.dialogframe.PlayForward();
@@ -200,8 +200,7 @@ namespace UI
         {
             // Marks the answer as unlocked so OnHint and OnMovieDialog skip the video next time.
             Session.SetBool(sakura.answertag, true);
-            var temp = hintdl.GetData(sakura.answertag);
-            sakura.answertext.text = temp;
+            sakura.answertext.text = hintdl.GetData(sakura.answertag);
             sakura.answertext.overflowMethod = UILabel.Overflow.ResizeHeight;
             sakura.IsHintActive = false;
             sakura.IsAnswerActive = true;

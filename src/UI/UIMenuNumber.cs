@@ -16,13 +16,13 @@ namespace UI
 			// Example: ID 7 becomes "07", so stageids[0] gets "menu_number_07" and stageids[1]
 			// gets "menu_number_00". IDs of 100 or more give three digits and only the first two
 			// are read.
-			var nowscenename = SceneMerge.GetActiveSceneID().ToString("d2");
-			var _0id = 0;
-			var _1id = 0;
-			int.TryParse(nowscenename[1].ToString(), out _0id);
-			int.TryParse(nowscenename[0].ToString(), out _1id);
-			stageids[0].spriteName = SpriteName(_0id.ToString("d2"));
-			stageids[1].spriteName = SpriteName(_1id.ToString("d2"));
+			var digits = SceneMerge.GetActiveSceneID().ToString("d2");
+			var ones = 0;
+			var tens = 0;
+			int.TryParse(digits[1].ToString(), out ones);
+			int.TryParse(digits[0].ToString(), out tens);
+			stageids[0].spriteName = SpriteName(ones.ToString("d2"));
+			stageids[1].spriteName = SpriteName(tens.ToString("d2"));
 		}
 
 		private string SpriteName(string spritename)
