@@ -573,7 +573,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
       }
    }
    //switch
-   public void UpToBgUpSwicth(bool isupshow)
+   public void UpToBgUpSwitch(bool isupshow)
    {
       if (nowbgup != null)
       {

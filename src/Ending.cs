@@ -30,7 +30,7 @@ public class Ending : MonoBehaviour
   private TweenAlpha uicommonbg;
   [SerializeField]
   private Ending.EnqueteObj enquete;
-  private bool istureanima;
+  private bool istrueanima;
   private int animaindex;
   private float count = 3f;
 
@@ -236,7 +236,7 @@ public class Ending : MonoBehaviour
     data.dataobjs[7].end.ienumerator = this.IFlash(1f, 1f, Color.white, () => this.textwindow.IsWindow = false);
     yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド1");
     data = this.textwindow.GetData.GetTextData("True", "トゥルーエンド2");
-    // ITruePlay is only created here, so istureanima is set when the line is reached and not now.
+    // ITruePlay is only created here, so istrueanima is set when the line is reached and not now.
     data.dataobjs[1].end.ienumerator = this.ITruePlay(0, () => this.trueed.rei.enabled = false);
     data.dataobjs[9].end.ienumerator = this.ITruePlay(1, this.TrueAnimaDisable);
     yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド2");
@@ -262,7 +262,7 @@ public class Ending : MonoBehaviour
   private void TrueAnima(int index, string animaname)
   {
     this.animaindex = index;
-    this.istureanima = true;
+    this.istrueanima = true;
     this.trueed.animas[this.animaindex].gameObject.SetActive(true);
     // When no clip name is given, the Animation component's default clip plays.
     if (string.IsNullOrEmpty(animaname))
@@ -277,7 +277,7 @@ public class Ending : MonoBehaviour
   /// </summary>
   public void TrueAnimaFinish()
   {
-    this.istureanima = false;
+    this.istrueanima = false;
   }
 
   private void TrueAnimaDisable()
@@ -309,7 +309,7 @@ public class Ending : MonoBehaviour
     if (start != null)
       start();
     this.TrueAnima(index, animaname);
-    while (this.istureanima)
+    while (this.istrueanima)
       yield return null;
   }
 

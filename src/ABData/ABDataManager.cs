@@ -14,7 +14,7 @@ namespace ABData
 
 		private IEnumerator IInit()
 		{
-			if (AssetBundleUtility.Instance != null) yield return AssetBundleUtility.AysncLoad();
+			if (AssetBundleUtility.Instance != null) yield return AssetBundleUtility.AsyncLoad();
 		}
 	}
 }

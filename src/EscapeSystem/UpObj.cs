@@ -102,7 +102,7 @@ namespace EscapeSystem
 			IsActive = false;
 		}
 
-		public void EdiotrInit()
+		public void EditorInit()
 		{
 			foreach (var evt in CacheTransform.GetComponentsInChildren<UpObjEvent>(true)) evt.Init();
 		}

@@ -220,12 +220,12 @@ namespace EscapeSystem {
 
 		public Action OnShow { get; set; }
 		public Action OnAllClose { get; set; }
-		public void EdiotrInit() {
+		public void EditorInit() {
 			for(int i = 0; i < prefabs.Count; i++) {
 				if(prefabs[i].body != null) {
 					UpObj upobj = prefabs[i].body.GetComponent<UpObj>();
 					if(upobj != null) {
-						upobj.EdiotrInit();
+						upobj.EditorInit();
 					}
 				}
 			}
@@ -261,14 +261,12 @@ namespace EscapeSystem {
 			// The horizontal stick (gated by the X flag) turns around the vertical axis. The
 			// vertical stick (Y flag) tilts. For example, axis (0.5, 0) adds 3 degrees of yaw per
 			// call.
-			var upobjroteqw = upobjrote;
 			if(nowobj.roteaxis.HasFlag(UpObj.RoteAxis.X)) {
-				upobjroteqw.x += axis.x * 6;
+				upobjrote.x += axis.x * 6;
 			}
 			if(nowobj.roteaxis.HasFlag(UpObj.RoteAxis.Y)) {
-				upobjroteqw.y += axis.y * 6;
+				upobjrote.y += axis.y * 6;
 			}
-			upobjrote = upobjroteqw;
 			// Built from the accumulated angles, not from the current rotation, so the pitch and
 			// yaw inputs never mix.
 			NowUpObjRotation = Quaternion.Euler(upobjrote.y, upobjrote.x, 0f);
@@ -449,7 +447,7 @@ namespace EscapeSystem {
 				toolbar.Bottombar.UpClose.SetActive(false, true);
 				toolbar.Bottombar.IsArrowActive(UIBottombar.ArrowType.All, false);
 
-				manager.UpToBgUpSwicth(true);
+				manager.UpToBgUpSwitch(true);
 				if(manager.IsBgUp) {
 					toolbar.Bottombar.BgUpClose.IsActive = false;
 				}
@@ -749,7 +747,7 @@ namespace EscapeSystem {
 			toolbar.Bottombar.UpClose.SetActive(false, false);
 			camera_con.GetBgCamera.IsUpEffect	= false;
 
-			manager.UpToBgUpSwicth(false);
+			manager.UpToBgUpSwitch(false);
 			if(manager.IsBgUp) {
 				toolbar.Bottombar.BgUpClose.IsActive = true;
 			}

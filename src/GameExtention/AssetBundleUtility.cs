@@ -43,7 +43,7 @@ namespace GameExtention
 		/// アセットバンドルの情報を読み込む。
 		/// </summary>
 		/// <returns></returns>
-		public static Coroutine AysncLoad(){
+		public static Coroutine AsyncLoad(){
 			return Instance._Init ();
 		}
 

@@ -29,7 +29,7 @@ namespace UI
 		private string answertag;
 		private int stageid = 1;
 
-		public bool IsAnswewr { get; private set; }
+		public bool IsAnswer { get; private set; }
 
 		public bool IsActive { get { return hintview.IsActive; } set { hintview.IsActive = value; } }
 
@@ -62,8 +62,8 @@ namespace UI
 				hintlamp.color = isswitch ? Color.white : Color.gray;
 				IsActive = isswitch;
 
-				// Shows the answer text once OnAnswer has set IsAnswewr, otherwise the hint text.
-				hintview.TextUpdate(IsAnswewr == false ? hinttag : answertag);
+				// Shows the answer text once OnAnswer has set IsAnswer, otherwise the hint text.
+				hintview.TextUpdate(IsAnswer == false ? hinttag : answertag);
 
 				if (buttonevent != null)
 					buttonevent();
@@ -106,7 +106,7 @@ namespace UI
 		/// </summary>
 		public void OnAnswer()
 		{
-			IsAnswewr = true;
+			IsAnswer = true;
 			hintlabels[0].SetActive(false);
 			hintlabels[1].SetActive(true);
 

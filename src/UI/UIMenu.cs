@@ -72,7 +72,7 @@ namespace UI
 				return button;
 			}
 		}
-		public bool IsAnswewr {get; private set;}
+		public bool IsAnswer {get; private set;}
 		#endregion
 
 		#region Delegate
@@ -115,7 +115,7 @@ namespace UI
 				// when this runs.
 				stagenumber_label.text = manager.GetUIManager.ToolBar.Topbar.StageNumberLabel;
 			}
-			IsAnswewr = false;
+			IsAnswer = false;
 
 			stageid = SceneMerge.GetActiveSceneID();
 			
@@ -271,8 +271,8 @@ namespace UI
 		public void OnAnswer()
 		{
 			if(CameraFade.IsActive) return;
-			// Set before the answer callback, so the callback can read IsAnswewr as true.
-			IsAnswewr = true;
+			// Set before the answer callback, so the callback can read IsAnswer as true.
+			IsAnswer = true;
 
 			if(button.answer != null)
 			{

@@ -268,12 +268,12 @@ namespace Game.Tests
 			progress.ProgressUpdate(2, 5);
 			Assert.Equal(0.5f, fill.fillAmount);
 			Assert.Equal((0.5f).ToString("0.00%"), label.text);
-			AssetBundleUtility.AysncLoad();
+			AssetBundleUtility.AsyncLoad();
 			Assert.True(bar.activeSelf);
 			Assert.True(AssetBundleUtility.IsLoaded);
 			Host.RunFor(0.3f);
 			Assert.False(bar.activeSelf);
-			AssetBundleUtility.AysncLoad();
+			AssetBundleUtility.AsyncLoad();
 			Host.OnLog = null;
 			Assert.Contains("アセットバンドルの読み込みは既に終了しています。", logs);
 			Assert.Equal("桜", AssetBundleUtility.GetAssetBundleTag("sakura01"));

@@ -138,9 +138,9 @@ namespace Game.Tests
 			Assert.True(Player.Press(UIScene.bottombar.BgUpClose, UIScene.toolbar.OnBgUpClose));
 			Assert.Equal("桜おみくじ", m.StageTag);
 			Assert.True(frame.IsActive);
-			m.UpToBgUpSwicth(true);
+			m.UpToBgUpSwitch(true);
 			Assert.False(frame.IsActive || m.GetBgObj.NowBgUp.IsActive);
-			m.UpToBgUpSwicth(false);
+			m.UpToBgUpSwitch(false);
 			Assert.True(frame.IsActive && m.GetBgObj.NowBgUp.IsActive);
 			m.OnBgUpClose();
 			Assert.False(m.IsBgUp || frame.IsActive);

@@ -126,7 +126,7 @@ namespace Game.Tests
 			menu.OnOtherEscape();
 			Assert.Equal("https://games.example/other", Host.OpenedURLs[1]);
 			menu.OnAnswer();
-			Assert.True(menu.IsAnswewr);
+			Assert.True(menu.IsAnswer);
 			menu.OnSelect();
 			Assert.True(Host.RunUntil(() => Run.Loads.Contains("Select")));
 		}
