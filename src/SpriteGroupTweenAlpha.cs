@@ -27,15 +27,15 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
 	{
 		StartCoroutine(IPlay(_interval, _from, _to));
 	}
-	public Coroutine Play(float interval, float startfrom, float tartget)
+	public Coroutine Play(float interval, float startfrom, float target)
 	{
-		return StartCoroutine(IPlay(interval, startfrom, tartget));
+		return StartCoroutine(IPlay(interval, startfrom, target));
 	}
 	/// <summary>
-	/// Fades the alpha of every sprite in the group from startfrom to tartget over interval seconds
+	/// Fades the alpha of every sprite in the group from startfrom to target over interval seconds
 	/// of real time, so it ignores timeScale.
 	/// </summary>
-	private IEnumerator IPlay(float interval, float startfrom, float tartget)
+	private IEnumerator IPlay(float interval, float startfrom, float target)
 	{
 		float starttime = Time.realtimeSinceStartup;
 		float diff = Time.realtimeSinceStartup - starttime;
@@ -58,7 +58,7 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
 			while(count < tween_groups.Count){
 				// If interval is 0 or less, this loop body never runs and the sprites jump
 				// straight to the target.
-				float alpha = Mathf.Lerp(startfrom, tartget, diff / interval);
+				float alpha = Mathf.Lerp(startfrom, target, diff / interval);
 
 				tween_groups[count].SetColor(alpha);
 
@@ -72,9 +72,9 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
 		{
 			int count = 0;
 			while(count < tween_groups.Count){
-				tween_groups[count].SetColor(tartget);
+				tween_groups[count].SetColor(target);
 				// A target of 0 or less hides each sprite after the fade.
-				if(tartget <= 0f){
+				if(target <= 0f){
 					tween_groups[count].SetActive(false);
 				}
 

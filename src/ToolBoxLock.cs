@@ -28,7 +28,7 @@ public class ToolBoxLock : MonoBehaviour
 	[SerializeField]
 	List<ToolBoxLockButton> buttons;
 	public StageExtension.ObjBase lockbody;
-	StageExtension.PushedKeyCheck chek;
+	StageExtension.PushedKeyCheck check;
 	List<int> pushkeys = new List<int>();
 
 	/// <summary>
@@ -37,22 +37,22 @@ public class ToolBoxLock : MonoBehaviour
 	/// </summary>
 	public bool IsAnswer
 	{
-		get { return isanser; }
+		get { return isanswer; }
 		set {
-			isanser = value;
-			if(isanser)
+			isanswer = value;
+			if(isanswer)
 			{
 				for(int i=0; i<buttons.Count; i++)
 					buttons[i].coll.enabled = false;
 			}
 		}
 	}
-	bool isanser;
+	bool isanswer;
 	
 	
 	public void Init (StageExtension.PushedKeyCheck callback)
 	{
-		chek = callback;
+		check = callback;
 	}
 	
 	/// <summary>
@@ -73,9 +73,9 @@ public class ToolBoxLock : MonoBehaviour
 			buttons[index].SetNormal();
 			pushkeys.Remove(index);
 		}
-		if(chek != null)
+		if(check != null)
 		{
-			chek(pushkeys);
+			check(pushkeys);
 		}
 	}
 

@@ -14,7 +14,7 @@ namespace UI
 		[SerializeField] private int level = 100;
 		private float elapsedtime;
 		private AndroidJavaObject androidJavaObject;
-		private BatteryInfo batteriinfo;
+		private BatteryInfo batteryinfo;
 
 
 		internal struct BatteryInfo
@@ -27,9 +27,9 @@ namespace UI
 		{
 			// This starts at the interval, so the first BatteryUpDate call refreshes at once.
 			elapsedtime = 180f;
-			batteriinfo = new BatteryInfo();
-			batteriinfo.level = 0;
-			batteriinfo.status = string.Empty;
+			batteryinfo = new BatteryInfo();
+			batteryinfo.level = 0;
+			batteryinfo.status = string.Empty;
 
 			androidJavaObject = new AndroidJavaObject("jp.dorlero.androidextension.lib.AndroidExtension");
 		}
@@ -50,10 +50,10 @@ namespace UI
 
 			// The display is redrawn only when the level changes. info.level starts at 0, so a
 			// first reading of 0 draws nothing.
-			if(batteriinfo.level != level){
-				batteriinfo.level = level;
+			if(batteryinfo.level != level){
+				batteryinfo.level = level;
 				if(batterylabel != null){
-					batterylabel.text = batteriinfo.level.ToString();
+					batterylabel.text = batteryinfo.level.ToString();
 				}
 
 
@@ -67,7 +67,7 @@ namespace UI
 					batterylevel.color = Color.red;
 				}
 
-				batterylevel.fillAmount = (float)batteriinfo.level / 100f;
+				batterylevel.fillAmount = batteryinfo.level / 100f;
 			}
 		}
 
@@ -86,10 +86,10 @@ namespace UI
 		{
 			// A max of -1 means there is no upper limit.
 			if(max == -1){
-				return batteriinfo.level >= min;
+				return batteryinfo.level >= min;
 			}
 
-			return batteriinfo.level < max && batteriinfo.level >= min;
+			return batteryinfo.level < max && batteryinfo.level >= min;
 		}
 
 		void OnDestroy()

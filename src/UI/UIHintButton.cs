@@ -33,9 +33,9 @@ namespace UI
 
 		public bool IsActive { get { return hintview.IsActive; } set { hintview.IsActive = value; } }
 
-		public void SetButtonEvent(Action callbak)
+		public void SetButtonEvent(Action callback)
 		{
-			buttonevent = callbak;
+			buttonevent = callback;
 		}
 
 		public void Init(BaseGameManager _manager)

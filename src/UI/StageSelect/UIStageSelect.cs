@@ -75,15 +75,15 @@ namespace UI.StageSelect
 			// "stage3_release".
 			int count = 1;
 			while(count < sakura.buttons.Count){
-				int stagid = count;
-				int relaese_stagid = stagid + 1;
+				int stageid = count;
+				int release_stageid = stageid + 1;
 				// This is always true inside the loop, because count is less than Count.
-				if(relaese_stagid <= sakura.buttons.Count){
-					string releasetag = PublicMethod.StringBuild("stage", relaese_stagid, "_release");
-					bool isrelase = PlayerPrefs.GetInt(releasetag, 0) == 1;
+				if(release_stageid <= sakura.buttons.Count){
+					string releasetag = PublicMethod.StringBuild("stage", release_stageid, "_release");
+					bool isrelease = PlayerPrefs.GetInt(releasetag, 0) == 1;
 
-					sakura.buttons[count].SetActive(true, isrelase);
-					sakura.buttons[count].GetCollider2D().enabled = isrelase;
+					sakura.buttons[count].SetActive(true, isrelease);
+					sakura.buttons[count].GetCollider2D().enabled = isrelease;
 				}
 
 				count++;
