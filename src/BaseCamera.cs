@@ -38,9 +38,7 @@ public class BaseCamera : BaseObject
 
     public bool IsFxProUse()
     {
-        bool result = false;
-
-        return result;
+        return false;
     }
 
     public void ImageEffectDisable()

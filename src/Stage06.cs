@@ -69,7 +69,7 @@ public class Stage06 : BaseGameManager
 
 		//道具が完成した時のイベント登録
 		UpObj up_mushiami = GetUpScreen.GetUpObj("虫網");
-		up_mushiami.AddCloseEvent(new UnityEngine.Events.UnityAction(UpMushiamiCloseEvent));
+		up_mushiami.AddCloseEvent(UpMushiamiCloseEvent);
 
 		//雑木林へのスライドイベント登録
 		stagebehavior.OnBgZoukibayashiFadeEvent += () =>

@@ -93,7 +93,7 @@ public class Stage07 : BaseGameManager
 
 		//宝箱アップ時のアイテム
 		UpObj up_takarabako = GetUpScreen.GetUpObj("宝箱");
-		up_takarabako.AddCloseEvent(new UnityEngine.Events.UnityAction(UpTakarabakoCloseEvent));
+		up_takarabako.AddCloseEvent(UpTakarabakoCloseEvent);
 		takarabakos.Add(up_takarabako.GetUpObjEvent("蓋閉"));
 		takarabakos.Add(up_takarabako.GetUpObjEvent("蓋開"));
 
@@ -310,10 +310,8 @@ public class Stage07 : BaseGameManager
 		// Collision is turned off on every dig so a quick second tap cannot skip a hole; it comes
 		// back 1.5 seconds later unless the box is out.
 		holes[0].IsColl = false;
-		var audio = AudioController.Play("zaku");
+		AudioController.Play("zaku");
 
-		float cliplength = audio != null ? audio.clipLength : 0.2f;
-		
 		// hole_count starts at 0 and is raised before indexing, so holes[1] is the first dug hole;
 		// the last index reached is holes.Count - 1.
 		hole_count++;

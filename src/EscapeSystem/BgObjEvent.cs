@@ -291,7 +291,7 @@ namespace EscapeSystem{
 		/// <summary>
 		/// 検索用タグを返します。
 		/// </summary>
-		/// <value>The s ear ch tag.</value>
+		/// <value>The search tag.</value>
 		public string SearchTag{get{return eventtag;}}
 
 		/// <summary>
@@ -313,7 +313,7 @@ namespace EscapeSystem{
 		/// 指定したアタッチされているオブジェクトを返します。
 		/// </summary>
 		public T GetObjComponent<T>() where T : Component{
-			return gameObject.GetComponent<T>() as T;
+			return gameObject.GetComponent<T>();
 		}
 		
 		
@@ -324,9 +324,9 @@ namespace EscapeSystem{
 		public SaveDataToObj GetSaveData{ get{ if(savedata == null){ savedata = GetObjComponent<SaveDataToObj>();} return savedata;}}
 
 		private void Awake(){
-			// The type is derived from the serialised eventtype when the object wakes: 2D gives 0,
-			// anything else gives 1.
-			type = (int)eventtype == (int)EventType.オブジェクト2D ? 0 : 1;
+			// The type is derived from the serialised eventtype when the object wakes: 2D gives Push
+			// (0), anything else gives 1.
+			type = eventtype == EventType.オブジェクト2D ? IObjEvent.EventType.Push : 1;
 		}
 
 		/// <summary>

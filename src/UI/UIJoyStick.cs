@@ -144,8 +144,7 @@ namespace UI
             float length_y = to.y - from.y;
 
             //回転角を取得
-            float rad = Mathf.Atan2(length_y, length_x);
-            return rad;
+            return Mathf.Atan2(length_y, length_x);
         }
 
         public delegate void JoyStickEventDelegate(Vector2 axis);

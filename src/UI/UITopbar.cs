@@ -153,8 +153,6 @@ namespace UI
 
         public void Init(string bgname)
         {
-			var nowscenename = SceneMerge.GetActiveSceneID();
-			
 			// This uses the singleton manager rather than the argument; the argument is not read
 			// here.
 			var bgmanager = Singleton<BaseGameManager>.Instance.GetBgObj;
