@@ -199,11 +199,11 @@ public class BaseGameManager : Singleton<BaseGameManager>
       // The fadetime preference is "min,max", e.g. "2.8,3.0" gives a random fade between 2.8 and
       // 3.0 seconds; a value without a comma throws on index 1, and an unparsable part becomes 0.
       string range = PlayerPrefs.GetString("fadetime", "2.8,3.0");
-      float a = 0;
-      float b = 0;
-      float.TryParse(range.Split(',')[0], out a);
-      float.TryParse(range.Split(',')[1], out b);
-      fadetime = UnityEngine.Random.Range(a, b);
+      float min = 0;
+      float max = 0;
+      float.TryParse(range.Split(',')[0], out min);
+      float.TryParse(range.Split(',')[1], out max);
+      fadetime = UnityEngine.Random.Range(min, max);
    }
    private bool isup;
    protected virtual void UpShowEvent()

@@ -40,13 +40,13 @@ namespace EscapeSystem.ObjReference
          //演出関連設定
          clearanima = PlayerPrefs.GetString("clearanima", "off") == "on";
          string range = PlayerPrefs.GetString("fadetime", "2.8,3.0");
-         float a = 0;
-         float b = 0;
-         float.TryParse(range.Split(',')[0], out a);
-         float.TryParse(range.Split(',')[1], out b);
+         float min = 0;
+         float max = 0;
+         float.TryParse(range.Split(',')[0], out min);
+         float.TryParse(range.Split(',')[1], out max);
          // Same "min,max" fadetime parsing as the manager, rolled separately, so the two values
          // can differ.
-         fadetime = UnityEngine.Random.Range(a, b);
+         fadetime = UnityEngine.Random.Range(min, max);
          manager.GetUIManager.GetStageClear.FadeInit(fadetime, ClearButtonAnimaEnd);
 
       }
