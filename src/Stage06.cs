@@ -142,8 +142,8 @@ public class Stage06 : BaseGameManager
 	/// </summary>
 	public void OnGetHahen()
 	{
-		foreach (var x in item.hahens)
-			x.IsActive = false;
+		foreach (var hahen in item.hahens)
+			hahen.IsActive = false;
 
 		GetItem.ItemGet("item(hahen)", "破片", true);
 		GetUpScreen.Show("破片");
