@@ -379,7 +379,7 @@ public class Ending : MonoBehaviour
   {
     if (CameraFade.IsActive)
       return;
-    this.StartCoroutine(this.IOnButton("Home", null));
+    this.StartCoroutine(this.IOnButton("Home"));
   }
 
   private IEnumerator IOnButton(string scenename, IEnumerator ienumerator = null)

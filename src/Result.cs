@@ -68,7 +68,7 @@ public class Result : MonoBehaviour
     if (CameraFade.IsActive || this.istap)
       return;
     this.istap = true;
-    this.StartCoroutine(this.OnButton("Home", null));
+    this.StartCoroutine(this.OnButton("Home"));
   }
 
   public void OnSelect()
@@ -76,7 +76,7 @@ public class Result : MonoBehaviour
     if (CameraFade.IsActive || this.istap)
       return;
     this.istap = true;
-    this.StartCoroutine(this.OnButton("Select", null));
+    this.StartCoroutine(this.OnButton("Select"));
   }
 
   public void OnMail()
